@@ -1,0 +1,7 @@
+/// <summary>
+/// Leaderboard keys used on Android.
+/// </summary>
+public enum AndroidLeaderboards
+{
+    Main
+}

@@ -1,0 +1,33 @@
+using System;
+
+namespace BestHTTP.Logger
+{
+    public interface ILogger
+    {
+        Loglevels Level { get; set; }
+        string FormatVerbose { get; set; }
+        string FormatInfo { get; set; }
+        string FormatWarn { get; set; }
+        string FormatErr { get; set; }
+        string FormatEx { get; set; }
+
+        void Verbose(string division, string verb);
+        void Information(string division, string info);
+        void Warning(string division, string warn);
+        void Error(string division, string err);
+        void Exception(string division, string msg, Exception ex);
+    }
+
+    /// <summary>
+    /// Higher values log less; None turns off all output.
+    /// </summary>
+    public enum Loglevels : byte
+    {
+        All = 0,
+        Information = 1,
+        Warning = 2,
+        Error = 3,
+        Exception = 4,
+        None = 5
+    }
+}

@@ -1,0 +1,4 @@
+namespace BestHTTP.ServerSentEvents
+{
+    public delegate void OnErrorDelegate(EventSource eventSource, string error);
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class EventListenerInit : MonoBehaviour 
+{
+    public static void InitEventListener()
+    {
+    }
+		
+}

@@ -1,0 +1,60 @@
+using GooglePlayGames;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+
+public class GameServiceManager : MonoBehaviour
+{
+		public string googlePlayGamesLeaderBoardID = "YOUR_GOOGLE_PLAY_LEADERBOARD_ID";
+		public string gameCenterLeaderBoardID = "YOUR_GAME_CENTER_LEADERBOARD_ID";
+
+		private void Start()
+		{
+				PlayGamesPlatform.Activate();
+
+				if( SecurePlayerPrefs.GetInt("FirstLaunch", 0, "Selmeto") == 0 || SecurePlayerPrefs.GetInt("DidLoginToPlay", 0, "Selmeto") > 0)
+				{
+						SecurePlayerPrefs.SetInt("OutFromAppForActions", 1, "Selmeto");
+						SecurePlayerPrefs.SetInt("FirstLaunch", 1, "Selmeto");
+						Social.localUser.Authenticate( success =>
+					    {
+	                        if (success)
+	                        {
+	                            SecurePlayerPrefs.SetInt("DidLoginToPlay", 1, "Selmeto");
+
+	                            if(SecurePlayerPrefs.GetInt("HighScore", 0, "Selmeto") > 0 && SecurePlayerPrefs.GetInt("FailedToPostHighScore", 1, "Selmeto") == 1)
+	                            {
+	                                Social.ReportScore(SecurePlayerPrefs.GetInt("HighScore", 0, "Selmeto"), googlePlayGamesLeaderBoardID, success2 =>
+	                                {
+                                        if (!success2)
+                                        {
+                                            SecurePlayerPrefs.SetInt("FailedToPostHighScore", 1, "Selmeto");
+                                        }
+                                        else
+                                        {
+                                            SecurePlayerPrefs.SetInt("FailedToPostHighScore", 0, "Selmeto");
+                                        }
+	                                });
+	                            }
+	                        }
+					    });
+				}
+		}
+
+		public void PostHighScore(int score)
+		{
+				if(score > 0)
+				{
+            		Social.ReportScore(score, googlePlayGamesLeaderBoardID, success2 =>
+            		{
+                        if (!success2)
+                        {
+                            SecurePlayerPrefs.SetInt("FailedToPostHighScore", 1, "Selmeto");
+                        }
+                        else
+                        {
+                            SecurePlayerPrefs.SetInt("FailedToPostHighScore", 0, "Selmeto");
+                        }
+            		});
+				}
+		}
+}

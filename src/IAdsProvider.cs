@@ -1,0 +1,8 @@
+public interface IAdsProvider
+{
+    void ShowInterstitial(POPs pop);
+
+    bool HasInterstitial(POPs pop);
+
+    bool AdIsShowing();
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Placement identifiers passed to interstitial calls.
+/// </summary>
+public enum POPs
+{
+	B, G, L
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// The value types a backed-up preference can hold.
+/// </summary>
+public enum PrefsBackupTypes
+{
+    BOOL,
+    FLOAT,
+    INT,
+    LONG,
+    STRING
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Leaderboard keys used on iOS.
+/// </summary>
+public enum iOSLeaderboards
+{
+    Main
+}
