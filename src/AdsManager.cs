@@ -2,6 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
+using ChartboostSDK;
+using QUADETRA.QUADETRACockpit;
 
 /// <summary>
 /// Singleton-style ad coordinator: picks the interstitial provider by stored priority, counts shows
@@ -26,24 +28,18 @@ public class AdsManager : MonoBehaviour
 	private Dictionary<AdsManager.Providers, PromotionProvider> providers;
 	public BannerManager banner;
 
-	public enum POPs
-	{
-		A,
-		B,
-		C
-	};
-
 	private bool applicationPaused;
 	private bool onAppPausedFinished = true;
 
 	Dictionary<int, AdsManager.Providers> priority;
-	Dictionary<AdsManager.POPs, int> intervals;
+	Dictionary<POPs, int> intervals;
 
 	public int intervalPopA = 2;
 	public int intervalPopB = 4;
 	public int intervalPopC = 4;
 
 	private bool dontShowBannerOnExit;
+	private bool rewardedVideoCompleted;
 
 	public static event Action InterstitialWillShowEvent;
 	public static event Action InterstitialDidCloseEvent;
@@ -64,10 +60,15 @@ public class AdsManager : MonoBehaviour
 
 		OpenIABManager.adsRemovedEvent += HideBanner;
 
-		intervals = new Dictionary<AdsManager.POPs, int> {
-			{ AdsManager.POPs.A, intervalPopA },
-			{ AdsManager.POPs.B, intervalPopB },
-			{ AdsManager.POPs.C, intervalPopC }
+		Chartboost.didDisplayRewardedVideo += RewardedVideoDidDisplay;
+		Chartboost.didCompleteRewardedVideo += RewardedVideoDidComplete;
+		Chartboost.didDismissRewardedVideo += RewardedVideoDidDismiss;
+		Chartboost.cacheRewardedVideo(CBLocation.Default);
+
+		intervals = new Dictionary<POPs, int> {
+			{ POPs.L, intervalPopA },
+			{ POPs.B, intervalPopB },
+			{ POPs.G, intervalPopC }
 		};
 
 		SetPriority();
@@ -77,7 +78,7 @@ public class AdsManager : MonoBehaviour
 	{
 		// The C counter is reset on every launch, so C intervals never carry over between
 		// sessions, unlike A and B.
-		SecurePlayerPrefs.SetInt(AdsManager.POPs.C.ToString(), 0, "SECURE_PREFS_KEY");
+		SecurePlayerPrefs.SetInt(POPs.G.ToString(), 0, "SECURE_PREFS_KEY");
 		dontShowBannerOnExit = true;
 		// The first launch only sets the flag and shows nothing; later launches roll 0..99, so
 		// 0..80 (81 of 100) go to the priority chain and 81..99 to cross promotion.
@@ -86,11 +87,11 @@ public class AdsManager : MonoBehaviour
 			int random = UnityEngine.Random.Range(0, 100);
 			if (random <= 80)
 			{
-				ShowInterstitial(AdsManager.POPs.A);
+				ShowInterstitial(POPs.L);
 			}
 			else
 			{
-				ShowCrossPromotion(AdsManager.POPs.A);
+				ShowCrossPromotion(POPs.L);
 			}
 		}
 		else
@@ -154,7 +155,7 @@ public class AdsManager : MonoBehaviour
 	void ShowInterstitialFromBG()
 	{
 		Debug.LogError("AdsManager applicationReturnedFromBG");
-		ShowInterstitial(AdsManager.POPs.B);
+		ShowInterstitial(POPs.B);
 	}
 
 	/// <summary>
@@ -261,6 +262,10 @@ public class AdsManager : MonoBehaviour
 		PosterLoader.InterstitialWillShowEvent -= InterstitialWillShow;
 
 		OpenIABManager.adsRemovedEvent -= HideBanner;
+
+		Chartboost.didDisplayRewardedVideo -= RewardedVideoDidDisplay;
+		Chartboost.didCompleteRewardedVideo -= RewardedVideoDidComplete;
+		Chartboost.didDismissRewardedVideo -= RewardedVideoDidDismiss;
 	}
 
 	#region Events
@@ -288,6 +293,23 @@ public class AdsManager : MonoBehaviour
 			InterstitialWillShowEvent();
 	}
 
+	void RewardedVideoDidDisplay(CBLocation location)
+	{
+		rewardedVideoCompleted = false;
+		AdsManagerEventHandler.OnRewardedVideoStarted(true);
+	}
+
+	void RewardedVideoDidComplete(CBLocation location, int reward)
+	{
+		rewardedVideoCompleted = true;
+	}
+
+	void RewardedVideoDidDismiss(CBLocation location)
+	{
+		AdsManagerEventHandler.OnRewardedVideoFinished(rewardedVideoCompleted);
+		Chartboost.cacheRewardedVideo(CBLocation.Default);
+	}
+
 	#endregion
 
 	#region Public Methods
@@ -297,7 +319,7 @@ public class AdsManager : MonoBehaviour
 	/// attempted once it reaches the interval; e.g. with interval 4 the 4th call resets to 0 and
 	/// tries to show. The counter resets even if no provider has an ad ready.
 	/// </summary>
-	public void ShowInterstitial(AdsManager.POPs pop)
+	public void ShowInterstitial(POPs pop)
 	{
 		if (SecurePlayerPrefs.GetInt("OutFromAppForActions", 0, "SECURE_PREFS_KEY") == 1){
 			SecurePlayerPrefs.SetInt("OutFromAppForActions", 0, "SECURE_PREFS_KEY");
@@ -326,7 +348,7 @@ public class AdsManager : MonoBehaviour
 	/// Same counting rules as ShowInterstitial, but tries cross promotion first and falls back to
 	/// the priority chain.
 	/// </summary>
-	private void ShowCrossPromotion(AdsManager.POPs pop)
+	private void ShowCrossPromotion(POPs pop)
 	{
 		if (SecurePlayerPrefs.GetInt("OutFromAppForActions", 0, "SECURE_PREFS_KEY") == 1){
 			SecurePlayerPrefs.SetInt("OutFromAppForActions", 0, "SECURE_PREFS_KEY");
@@ -426,6 +448,24 @@ public class AdsManager : MonoBehaviour
 		if (banner != null)
 			banner.hideBanner();
 	}
+
+	/// <summary>
+	/// A miss requests a cache, so a later check may find a video ready.
+	/// </summary>
+	public bool HasRewardedVideo()
+	{
+		if (Chartboost.hasRewardedVideo(CBLocation.Default))
+		{
+			return true;
+		}
+		Chartboost.cacheRewardedVideo(CBLocation.Default);
+		return false;
+	}
+
+	public void ShowRewardedVideo()
+	{
+		Chartboost.showRewardedVideo(CBLocation.Default);
+	}
 	#endregion
 
 	#region private methods
@@ -435,7 +475,7 @@ public class AdsManager : MonoBehaviour
 	/// </summary>
 	bool AdsFree()
 	{
-		return SecurePlayerPrefs.GetInt("AdsFree", 0, "SECURE_PREFS_KEY") == 0 ? false : true;
+		return Cockpit.AdsFree;
 	}
 
 	void OnApplicationPause(bool pauseStatus)
@@ -463,7 +503,7 @@ public class AdsManager : MonoBehaviour
 		// Waits in real time because AppLovin sets timeScale to 0 while its ad is up.
 		yield return StartCoroutine(CoroutineUtil.WaitForRealSeconds(0.5f));
 		Debug.LogError("AdsManager applicationPaused");
-		ShowInterstitial(AdsManager.POPs.B);
+		ShowInterstitial(POPs.B);
 	}
 
 	void OnApplicationFocus(bool status)

@@ -33,6 +33,11 @@ public class FacebookManager : MonoBehaviour
 				}
 		}
 
+		public static void LogAppEvent(string appEvent)
+		{
+				FB.AppEvents.LogEvent(appEvent);
+		}
+
 		public void PostHighScoreEvent(int score)
 		{
 				int iLastFacebookHighScore = SecurePlayerPrefs.GetInt("LastFacebookHighScore", 0, "Selmeto");

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using QUADETRA.QUADETRAExtendedPlayerPrefs;
 using QUADETRA.QUADETRACockpit;
+using QUADETRA.QUADETRAUtils;
 
 public class GameOverScript : MonoBehaviour
 {

@@ -1,4 +1,5 @@
 using GooglePlayGames;
+using QUADETRA.QUADETRAExtendedPlayerPrefs;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 
@@ -13,7 +14,7 @@ public class GameServiceManager : MonoBehaviour
 
 				if( SecurePlayerPrefs.GetInt("FirstLaunch", 0, "Selmeto") == 0 || SecurePlayerPrefs.GetInt("DidLoginToPlay", 0, "Selmeto") > 0)
 				{
-						SecurePlayerPrefs.SetInt("OutFromAppForActions", 1, "Selmeto");
+						SecurePlayerPrefs.SetInt("OutFromAppForActions", 1, "SECURE_PREFS_KEY");
 						SecurePlayerPrefs.SetInt("FirstLaunch", 1, "Selmeto");
 						Social.localUser.Authenticate( success =>
 					    {
@@ -21,9 +22,9 @@ public class GameServiceManager : MonoBehaviour
 	                        {
 	                            SecurePlayerPrefs.SetInt("DidLoginToPlay", 1, "Selmeto");
 
-	                            if(SecurePlayerPrefs.GetInt("HighScore", 0, "Selmeto") > 0 && SecurePlayerPrefs.GetInt("FailedToPostHighScore", 1, "Selmeto") == 1)
+	                            if(ExtendedPlayerPrefs.GetInt("HighScore", 0) > 0 && SecurePlayerPrefs.GetInt("FailedToPostHighScore", 1, "Selmeto") == 1)
 	                            {
-	                                Social.ReportScore(SecurePlayerPrefs.GetInt("HighScore", 0, "Selmeto"), googlePlayGamesLeaderBoardID, success2 =>
+	                                Social.ReportScore(ExtendedPlayerPrefs.GetInt("HighScore", 0), googlePlayGamesLeaderBoardID, success2 =>
 	                                {
                                         if (!success2)
                                         {

@@ -10,7 +10,7 @@ public class MoreGameButtonScript : MonoBehaviour
     {
         if(ReachabilityChecker.IsReachable())
         {
-            SecurePlayerPrefs.SetInt("OutFromAppForActions", 1, "Selmeto");
+            SecurePlayerPrefs.SetInt("OutFromAppForActions", 1, "SECURE_PREFS_KEY");
             Application.OpenURL("http://play.google.com/store/apps/dev?id=YOUR_DEVELOPER_ID");
         }
     }

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using OnePF;
+using QUADETRA.QUADETRACockpit;
 
 public class OpenIABManager : MonoBehaviour
 {
@@ -109,7 +110,7 @@ public class OpenIABManager : MonoBehaviour
 
 		private void removeAds()
 		{
-				SecurePlayerPrefs.SetInt("AdsFree", 1, "Selmeto");
+				Cockpit.AdsFreeAcquired();
 
 				if(OpenIABManager.adsRemovedEvent != null)
 				{

@@ -12,7 +12,7 @@ public class RestoreButtonScript : MonoBehaviour
     {
         if(ReachabilityChecker.IsReachable())
         {
-            SecurePlayerPrefs.SetInt("OutFromAppForActions", 1, "Selmeto");
+            SecurePlayerPrefs.SetInt("OutFromAppForActions", 1, "SECURE_PREFS_KEY");
             GameObject.FindGameObjectWithTag( "OpenIABManager").GetComponent<OpenIABManager>().PurchaseRemoveAdds();
         
             if(RestoreButtonScript.ButtonClickedEvent != null)

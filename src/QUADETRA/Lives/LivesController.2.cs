@@ -6,7 +6,7 @@ namespace QUADETRA.Lives
 	/// <summary>
 	/// Watch Unity event methods (for using it in lives manager)
 	/// </summary>
-	public class LivesController : MonoBehaviour
+	public partial class LivesController
 	{
 		/// <summary>
 		/// Static, so every LivesManager hears the one controller in the scene.
@@ -31,34 +31,6 @@ namespace QUADETRA.Lives
 			{
 				OnAppFocus();
 			}
-		}
-
-		private void OnApplicationPause(bool isPaused)
-		{
-			if(OnAppPause == null)
-				return;
-
-			// Only the pause side is forwarded, which saves state.
-			if(isPaused)
-			{
-				OnAppPause();
-			}
-		}
-
-		private void Update()
-		{
-			if(OnAppUpdate == null)
-				return;
-
-			OnAppUpdate();
-		}
-
-		private void OnApplicationQuit()
-		{
-			if(OnAppQuit == null)
-				return;
-
-			OnAppQuit();
 		}
 	}
 }

@@ -9,14 +9,8 @@ namespace QUADETRA.Lives
     /// Relays Unity application callbacks as static events, so code that is not a MonoBehaviour can
     /// react to quit, pause, resume and every frame.
     /// </summary>
-    public class LivesController : SingletonGO<LivesController>
+    public partial class LivesController : SingletonGO<LivesController>
     {
-        public static event Action OnAppQuit;
-        public static event Action OnAppPause;
-        public static event Action OnAppFocus;
-
-        public static event Action OnAppUpdate;
-
         protected override void OnApplicationQuit()
         {
             base.OnApplicationQuit();

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using QUADETRA.Lives.Database;
 using QUADETRA.QUADETRAUtils;
 
 namespace QUADETRA.Lives

@@ -1,0 +1,20 @@
+namespace QUADETRA.QUADETRAUtils
+{
+    /// <summary>
+    /// One lazily made instance of a plain class.
+    /// </summary>
+    public class Singleton<T> where T : class, new()
+    {
+        private static T instance;
+
+        public static T Instance
+        {
+            get
+            {
+                if (instance == null)
+                    instance = new T();
+                return instance;
+            }
+        }
+    }
+}
