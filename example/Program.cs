@@ -209,19 +209,31 @@ public static class Program
 			Console.WriteLine("  " + toggle.name + ": " + (toggle.isOn ? "on" : "off"));
 		foreach (InputField input in UnityEngine.Object.FindObjectsOfType<InputField>())
 			Console.WriteLine("  " + input.name + ": \"" + input.text + "\"");
+		List<string> buttons = new List<string>();
+		foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>())
+			buttons.Add(button.name + (button.interactable && button.enabled ? "" : " (off)"));
+		Console.WriteLine("buttons: " + string.Join(", ", buttons));
 		GameObject lives = GameObject.FindGameObjectWithTag("LivesView");
 		if (lives != null)
 			Console.WriteLine("lives: " + Lives(lives.transform.Find("LivesContainer")));
+		ShakeScript shake = UnityEngine.Object.FindObjectOfType<ShakeScript>();
+		if (shake != null)
+			Console.WriteLine("volume: " + AudioListener.volume + ", bubbles: " + shake.bubbles.GetComponent<ParticleSystem>().emissionRate);
 		List<string> open = new List<string>();
 		foreach (string popup in new[] { "Shop", "NoLivesPopUp", "HowToPlay", "CanPage", "PleaseWait", "Poster" })
 			if (GameObject.Find(popup) != null)
-				open.Add(popup);
+				open.Add(popup == "HowToPlay" ? "HowToPlay (page " + GameObject.Find(popup).GetComponent<Animator>().GetFloat("Page") + ")" : popup);
 		GameObject fridge = GameObject.FindGameObjectWithTag("CanFridge");
 		if (fridge != null && fridge.transform.position.x < 540)
 			open.Add("Fridge (owned cans: " + OwnedCans(fridge.GetComponent<FridgeScript>()) + ")");
-		Console.WriteLine("open: " + (open.Count == 0 ? "none" : string.Join(", ", open)));
 		if (Engine.ActiveSceneName == "GamePlayScene")
+		{
+			if (open.Count > 0)
+				Console.WriteLine("open: " + string.Join(", ", open));
 			GamePlayScene.Show();
+		}
+		else
+			Console.WriteLine("open: " + (open.Count == 0 ? "none" : string.Join(", ", open)));
 	}
 
 	// Each heart as the lives view drew it: full, empty, filling (with its fill) or the extra life.

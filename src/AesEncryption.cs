@@ -1,26 +1,28 @@
 using System;
+using System.Collections.Concurrent;
 using System.Security.Cryptography;
 using System.Text;
 
 /// <summary>
-/// AES-GCM with a key drawn from the password (PBKDF2, random salt); the text is salt, nonce, tag
+/// AES-GCM under a key drawn from the password (PBKDF2, once a password); the text is nonce, tag
 /// and cipher in Base64. The tag makes a wrong password or altered text fail to decrypt.
 /// </summary>
 public class AesEncryption : IEncryption
 {
-    private const int SaltSize = 16, NonceSize = 12, TagSize = 16, KeySize = 32, Iterations = 10000;
+    private const int NonceSize = 12, TagSize = 16, KeySize = 32, Iterations = 10000;
+
+    private static readonly byte[] Salt = Encoding.UTF8.GetBytes("QUADETRA.SecurePlayerPrefs");
+
+    private static readonly ConcurrentDictionary<string, byte[]> keys = new ConcurrentDictionary<string, byte[]>();
 
     public string Encrypt(string plainText, string password)
     {
         byte[] plain = Encoding.UTF8.GetBytes(plainText);
-        byte[] data = new byte[SaltSize + NonceSize + TagSize + plain.Length];
-        Span<byte> salt = data.AsSpan(0, SaltSize);
-        Span<byte> nonce = data.AsSpan(SaltSize, NonceSize);
-        RandomNumberGenerator.Fill(salt);
-        RandomNumberGenerator.Fill(nonce);
-        using (AesGcm aes = new AesGcm(DeriveKey(password, salt), TagSize))
+        byte[] data = new byte[NonceSize + TagSize + plain.Length];
+        RandomNumberGenerator.Fill(data.AsSpan(0, NonceSize));
+        using (AesGcm aes = new AesGcm(Key(password), TagSize))
         {
-            aes.Encrypt(nonce, plain, data.AsSpan(SaltSize + NonceSize + TagSize), data.AsSpan(SaltSize + NonceSize, TagSize));
+            aes.Encrypt(data.AsSpan(0, NonceSize), plain, data.AsSpan(NonceSize + TagSize), data.AsSpan(NonceSize, TagSize));
         }
         return Convert.ToBase64String(data);
     }
@@ -31,12 +33,12 @@ public class AesEncryption : IEncryption
         try
         {
             byte[] data = Convert.FromBase64String(cipherText);
-            if (data.Length < SaltSize + NonceSize + TagSize)
+            if (data.Length < NonceSize + TagSize)
                 return false;
-            byte[] plain = new byte[data.Length - SaltSize - NonceSize - TagSize];
-            using (AesGcm aes = new AesGcm(DeriveKey(password, data.AsSpan(0, SaltSize)), TagSize))
+            byte[] plain = new byte[data.Length - NonceSize - TagSize];
+            using (AesGcm aes = new AesGcm(Key(password), TagSize))
             {
-                aes.Decrypt(data.AsSpan(SaltSize, NonceSize), data.AsSpan(SaltSize + NonceSize + TagSize), data.AsSpan(SaltSize + NonceSize, TagSize), plain);
+                aes.Decrypt(data.AsSpan(0, NonceSize), data.AsSpan(NonceSize + TagSize), data.AsSpan(NonceSize, TagSize), plain);
             }
             plainText = Encoding.UTF8.GetString(plain);
             return true;
@@ -51,8 +53,8 @@ public class AesEncryption : IEncryption
         }
     }
 
-    private static byte[] DeriveKey(string password, ReadOnlySpan<byte> salt)
+    private static byte[] Key(string password)
     {
-        return Rfc2898DeriveBytes.Pbkdf2(Encoding.UTF8.GetBytes(password), salt, Iterations, HashAlgorithmName.SHA256, KeySize);
+        return keys.GetOrAdd(password, p => Rfc2898DeriveBytes.Pbkdf2(Encoding.UTF8.GetBytes(p), Salt, Iterations, HashAlgorithmName.SHA256, KeySize));
     }
 }

@@ -19,6 +19,7 @@ public static class MainMenuScene
 		GameObject pleaseWait = UI("PleaseWait", canvas, null, 1080, 1920);
 		Label("PleaseWaitLabel", pleaseWait, "Please wait...");
 		main._peaseWaitImage = pleaseWait;
+		pleaseWait.SetActive(false);
 
 		Label("HighScoreLabel", menu).transform.localPosition = new Vector3(0, 600, 0);
 		GameObject lives = UI("LivesView", menu, "LivesView", 600, 200);
@@ -100,7 +101,7 @@ public static class MainMenuScene
 
 	static GameObject Purchase(string name, GameObject parent, IAPProductEnum product, GameObject pleaseWait)
 	{
-		GameObject button = Button(name, parent);
+		GameObject button = UIButton(name, parent);
 		PurchaseButtonScript purchase = button.AddComponent<PurchaseButtonScript>();
 		purchase.Product = product;
 		purchase.PleaseWait = pleaseWait;

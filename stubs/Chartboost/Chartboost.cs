@@ -1,5 +1,5 @@
 // Stand-in for the Chartboost SDK (ChartboostSDK): interstitials and rewarded videos are ready once cached, a show
-// raises the display event and stays open until AdStandIns closes it (dismiss, close; a rewarded video completes first).
+// raises the display event and stays open until AdStandIns closes it (dismiss; a rewarded video completes first).
 using System;
 using System.Collections.Generic;
 
@@ -25,24 +25,18 @@ namespace ChartboostSDK
 
     public enum CBImpressionError
     {
-        Internal,
         NoAdFound
     }
 
     public static class Chartboost
     {
-        public static event Action<CBLocation> didCacheInterstitial;
         public static event Action<CBLocation> didDisplayInterstitial;
         public static event Action<CBLocation> didDismissInterstitial;
-        public static event Action<CBLocation> didCloseInterstitial;
         public static event Action<CBLocation> didClickInterstitial;
         public static event Action<CBLocation, CBImpressionError> didFailToLoadInterstitial;
-        public static event Action<CBLocation> didCacheRewardedVideo;
         public static event Action<CBLocation> didDisplayRewardedVideo;
         public static event Action<CBLocation> didDismissRewardedVideo;
-        public static event Action<CBLocation> didCloseRewardedVideo;
         public static event Action<CBLocation, int> didCompleteRewardedVideo;
-        public static event Action<CBLocation, CBImpressionError> didFailToLoadRewardedVideo;
 
         static readonly HashSet<CBLocation> interstitials = new HashSet<CBLocation>();
         static readonly HashSet<CBLocation> videos = new HashSet<CBLocation>();
@@ -50,7 +44,6 @@ namespace ChartboostSDK
         public static void cacheInterstitial(CBLocation location)
         {
             interstitials.Add(location);
-            didCacheInterstitial?.Invoke(location);
         }
 
         public static bool hasInterstitial(CBLocation location)
@@ -65,18 +58,13 @@ namespace ChartboostSDK
                 didFailToLoadInterstitial?.Invoke(location, CBImpressionError.NoAdFound);
                 return;
             }
-            AdStandIns.AdStandIns.Show("chartboost interstitial " + location, () =>
-            {
-                didDismissInterstitial?.Invoke(location);
-                didCloseInterstitial?.Invoke(location);
-            });
+            AdStandIns.AdStandIns.Show("chartboost interstitial " + location, () => didDismissInterstitial?.Invoke(location));
             didDisplayInterstitial?.Invoke(location);
         }
 
         public static void cacheRewardedVideo(CBLocation location)
         {
             videos.Add(location);
-            didCacheRewardedVideo?.Invoke(location);
         }
 
         public static bool hasRewardedVideo(CBLocation location)
@@ -88,14 +76,13 @@ namespace ChartboostSDK
         {
             if (!videos.Remove(location))
             {
-                didFailToLoadRewardedVideo?.Invoke(location, CBImpressionError.NoAdFound);
+                Console.WriteLine("[ads] chartboost rewarded video not cached " + location);
                 return;
             }
             AdStandIns.AdStandIns.Show("chartboost rewarded video " + location, () =>
             {
                 didCompleteRewardedVideo?.Invoke(location, 1);
                 didDismissRewardedVideo?.Invoke(location);
-                didCloseRewardedVideo?.Invoke(location);
             });
             didDisplayRewardedVideo?.Invoke(location);
         }

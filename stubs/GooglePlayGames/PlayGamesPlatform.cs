@@ -1,5 +1,5 @@
-// Stand-in for the Google Play Games plug-in (PlayGamesPlatform): Activate makes it the platform the game uses;
-// sign-in and scores go through UnityEngine.Social (the engine stand-in).
+// Stand-in for the Google Play Games plug-in (PlayGamesPlatform): Activate prints; sign-in and scores then go through
+// UnityEngine.Social's active platform (the engine stand-in's).
 using System;
 
 namespace GooglePlayGames

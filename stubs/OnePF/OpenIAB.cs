@@ -70,7 +70,6 @@ namespace OnePF
         public static event Action<string> consumePurchaseFailedEvent;
         public static event Action<string> transactionRestoredEvent;
         public static event Action<string> restoreFailedEvent;
-        public static event Action restoreSucceededEvent;
 
         internal static void BillingSupported()
         {
@@ -95,11 +94,6 @@ namespace OnePF
         internal static void TransactionRestored(string sku)
         {
             transactionRestoredEvent?.Invoke(sku);
-        }
-
-        internal static void RestoreSucceeded()
-        {
-            restoreSucceededEvent?.Invoke();
         }
     }
 
@@ -155,7 +149,6 @@ namespace OnePF
             {
                 OpenIABEventManager.TransactionRestored(sku);
             }
-            OpenIABEventManager.RestoreSucceeded();
         }
     }
 }

@@ -84,6 +84,11 @@ namespace UnityEngine
             get { return x * x + y * y + z * z; }
         }
 
+        public Vector3 normalized
+        {
+            get { Vector3 v = this; v.Normalize(); return v; }
+        }
+
         public void Normalize()
         {
             float m = magnitude;
@@ -260,6 +265,11 @@ namespace UnityEngine
         public static float Abs(float f)
         {
             return Math.Abs(f);
+        }
+
+        public static float Sqrt(float f)
+        {
+            return (float)Math.Sqrt(f);
         }
 
         public static float Clamp01(float v)
