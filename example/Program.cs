@@ -57,7 +57,7 @@ public static class Program
 		return 0;
 	}
 
-	static bool Command(string[] w)
+	public static bool Command(string[] w)
 	{
 		float x, y, z;
 		switch (w[0] + "/" + w.Length)
