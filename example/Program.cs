@@ -101,6 +101,10 @@ public static class Program
 					Engine.SendApplicationFocus(w[1] == "on");
 				else
 					Engine.SendApplicationPause(w[1] == "on");
+				// The native side's app-state message to the kept EventListener.
+				GameObject native = GameObject.Find("EventListener");
+				if (native != null)
+					native.SendMessage(w[1] == "off" ? (w[0] == "focus" ? "ApplicationWillResignActive" : "ApplicationDidBecomeActive") : w[0] == "focus" ? "ApplicationDidBecomeActive" : "ApplicationDidEnterBackground", w[0] == "pause" ? "didBecomeActiveFromBackground" : "didBecomeActive");
 				return true;
 			case "ad/2":
 				if (w[1] != "close")
@@ -153,15 +157,27 @@ public static class Program
 	// A touch on the object found by name (else by tag), moved by dx pixels over the given frames.
 	static bool Touch(string nameOrTag, float dx, int frames)
 	{
-		GameObject go = GameObject.Find(nameOrTag) ?? GameObject.FindGameObjectWithTag(nameOrTag);
+		GameObject go = GameObject.Find(nameOrTag);
+		if (go == null)
+			foreach (GameObject tagged in GameObject.FindGameObjectsWithTag(nameOrTag))
+				if (go == null || !Visible(go) && Visible(tagged))
+					go = tagged;
 		if (go == null)
 		{
 			Console.WriteLine("no active object named or tagged " + nameOrTag);
 			return true;
 		}
-		Vector3 p = Camera.main.WorldToScreenPoint(go.transform.position);
+		Collider2D box = go.GetComponent<Collider2D>();
+		Vector3 p = Camera.main.WorldToScreenPoint(box != null ? box.bounds.center : go.transform.position);
 		Gesture(new Vector2(p.x, p.y), new Vector2(p.x + dx, p.y), frames);
 		return true;
+	}
+
+	// A tagged object that still shows (a tapped drop hides before it goes) is the one a player taps.
+	static bool Visible(GameObject go)
+	{
+		Renderer renderer = go.GetComponentInChildren<Renderer>();
+		return renderer != null && renderer.enabled;
 	}
 
 	// Finger (and mouse) down at from for a frame, moved to to over the given frames, then up at to.
@@ -213,6 +229,9 @@ public static class Program
 		foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>())
 			buttons.Add(button.name + (button.interactable && button.enabled ? "" : " (off)"));
 		Console.WriteLine("buttons: " + string.Join(", ", buttons));
+		GameLoadScript load = UnityEngine.Object.FindObjectOfType<GameLoadScript>();
+		if (load != null)
+			Console.WriteLine("loading bar: " + Mathf.RoundToInt(GameObject.Find("LoadingBar").GetComponent<RectTransform>().sizeDelta.x) + "/725, tips:" + Tips(load.GetComponent<Animator>()));
 		GameObject lives = GameObject.FindGameObjectWithTag("LivesView");
 		if (lives != null)
 			Console.WriteLine("lives: " + Lives(lives.transform.Find("LivesContainer")));
@@ -222,7 +241,7 @@ public static class Program
 		List<string> open = new List<string>();
 		foreach (string popup in new[] { "Shop", "NoLivesPopUp", "HowToPlay", "CanPage", "PleaseWait", "Poster" })
 			if (GameObject.Find(popup) != null)
-				open.Add(popup == "HowToPlay" ? "HowToPlay (page " + GameObject.Find(popup).GetComponent<Animator>().GetFloat("Page") + ")" : popup);
+				open.Add(popup == "HowToPlay" ? "HowToPlay (page " + (GameObject.Find(popup).GetComponent<Animator>().GetFloat("Page") + 0f) + ")" : popup);
 		GameObject fridge = GameObject.FindGameObjectWithTag("CanFridge");
 		if (fridge != null && fridge.transform.position.x < 540)
 			open.Add("Fridge (owned cans: " + OwnedCans(fridge.GetComponent<FridgeScript>()) + ")");
@@ -234,6 +253,15 @@ public static class Program
 		}
 		else
 			Console.WriteLine("open: " + (open.Count == 0 ? "none" : string.Join(", ", open)));
+	}
+
+	static string Tips(Animator animator)
+	{
+		string tips = "";
+		for (int i = 1; i <= 6; i++)
+			if (animator.GetBool("Tut" + i))
+				tips += " Tut" + i;
+		return tips;
 	}
 
 	// Each heart as the lives view drew it: full, empty, filling (with its fill) or the extra life.

@@ -67,8 +67,8 @@ public static class GamePlayScene
 	{
 		GameObject drop = Prefab("Drop");
 		drop.tag = "DropPrefab";
-		drop.AddComponent<SpriteRenderer>().SetSize(new Vector3(100, 100, 0));
-		drop.AddComponent<BoxCollider2D>().size = new Vector2(100, 100);
+		drop.AddComponent<SpriteRenderer>().SetSize(new Vector3(140, 140, 0));
+		drop.AddComponent<BoxCollider2D>().size = new Vector2(140, 140);
 		drop.AddComponent<Rigidbody2D>().gravityScale = 10;
 		drop.AddComponent<ParticleSystem>();
 		drop.AddComponent<Animator>().AddClipEvent("Drop", "SetTouchable", .2f);
@@ -216,7 +216,8 @@ public static class GamePlayScene
 		popup.HighScoreSFX = Sound("HighScoreSFX", panel);
 		FacebookManager share = (popup.ShareButton = Ui("ShareButton", panel, 300, 120)).AddComponent<FacebookManager>();
 		popup.ShareButton.Click(() => share.Share("I just scored in Soda Drops!"));
-		RewardedVideoScript video = (popup.WatchVideoButton = Ui("WatchVideoButton", panel, 300, 120)).AddComponent<RewardedVideoScript>();
+		RewardedVideoScript video = over.AddComponent<RewardedVideoScript>();
+		popup.WatchVideoButton = Ui("WatchVideoButton", panel, 300, 120);
 		popup.WatchVideoButton.Click(() => video.ButtonClicked("GameOver"));
 		popup.BuyUnlimitedButton = Purchase("BuyUnlimitedButton", panel, IAPProductEnum.UnlimitedLives, wait);
 		popup.BuyUnlimitedNoAddsButton = Purchase("BuyUnlimitedNoAdsButton", panel, IAPProductEnum.UnlimitedLivesNoAds, wait);
@@ -236,9 +237,8 @@ public static class GamePlayScene
 		newCan.AddComponent<AudioSource>();
 		newCan.AddComponent<NewCanScript>();
 		Animator canAnim = newCan.AddComponent<Animator>();
-		canAnim.AddClipEvent(null, "FireAnimation", 1f);
+		canAnim.AddClipEvent(null, "FireAnimation", 3f, false, true);
 		canAnim.AddClipEvent("NewCan", "PlayAudio", .1f);
-		canAnim.AddClipEvent("NewCan", "FireAnimation", 3f);
 
 		// The bottle: live water (Water) and its stored layers (WaterManager).
 		GameObject waterGo = Obj("WaterManager", null, "WaterManager");
@@ -302,8 +302,9 @@ public static class GamePlayScene
 		if (water.dropStreakCounter > 0)
 			layers.Add("water " + manager.GetCanManagerColor(water.water.color) + " " + water.dropStreakCounter + "/" + water.numberOfDropsForStreak);
 		Console.WriteLine("layers (bottom to top): " + (layers.Count == 0 ? "empty" : string.Join(", ", layers)));
-		int falling = GameObject.FindGameObjectsWithTag("DropPrefab").Count(d => !d.GetComponent<DropScript>().WasTouched());
-		Console.WriteLine("drops falling: " + falling + ", time scale " + Time.timeScale);
+		IEnumerable<string> falling = GameObject.FindGameObjectsWithTag("DropPrefab").Where(d => !d.GetComponent<DropScript>().WasTouched())
+			.Select(d => manager.GetCanManagerColor(d.GetComponent<Renderer>().material.color) + " at " + (Vector2)Camera.main.WorldToScreenPoint(d.transform.position));
+		Console.WriteLine("drops falling: " + falling.Count() + (falling.Any() ? " (" + string.Join(", ", falling) + ", screen x y)" : "") + "; time scale " + Time.timeScale);
 		List<string> open = new List<string>();
 		foreach (GameObject tut in new[] { game.Tut1, game.Tut2, game.Tut3 })
 			if (tut.activeSelf)
@@ -323,6 +324,6 @@ public static class GamePlayScene
 		GameObject newCan = GameObject.FindGameObjectWithTag("NewCanCanvas");
 		if (newCan != null && (int)Field(newCan.GetComponent<NewCanScript>(), "animFireCounter") > 0)
 			open.Add("new can waiting");
-		Console.WriteLine("open: " + (open.Count == 0 ? "none" : string.Join("; ", open)));
+		Console.WriteLine("game popups: " + (open.Count == 0 ? "none" : string.Join("; ", open)));
 	}
 }

@@ -76,9 +76,8 @@ public static class MainMenuScene
 
 		GameObject newCan = UI("NewCanCanvas", canvas, "NewCanCanvas");
 		Animator newCanAnimator = newCan.AddComponent<Animator>();
-		newCanAnimator.AddClipEvent(null, "FireAnimation", 1f);
+		newCanAnimator.AddClipEvent(null, "FireAnimation", 2f, false, true);
 		newCanAnimator.AddClipEvent("NewCan", "PlayAudio", 0.2f);
-		newCanAnimator.AddClipEvent("NewCan", "FireAnimation", 2f);
 		newCan.AddComponent<AudioSource>();
 		newCan.AddComponent<NewCanScript>();
 	}
@@ -138,7 +137,7 @@ public static class MainMenuScene
 		popup.Heart.gameObject.AddComponent<Animator>();
 		popup.Title = Label("NoLivesTitle", popup.PopUp);
 		popup.WatchVideoButton = UIButton("WatchVideoButton", popup.PopUp);
-		RewardedVideoScript video = popup.WatchVideoButton.AddComponent<RewardedVideoScript>();
+		RewardedVideoScript video = root.AddComponent<RewardedVideoScript>();
 		popup.WatchVideoButton.Click(() => video.ButtonClicked("NoLivesPopup"));
 		popup.BuyUnlimitedButton = Purchase("BuyUnlimitedButton", popup.PopUp, IAPProductEnum.UnlimitedLives, pleaseWait);
 		popup.BuyUnlimitedNoAddsButton = Purchase("BuyUnlimitedNoAdsButton", popup.PopUp, IAPProductEnum.UnlimitedLivesNoAds, pleaseWait);

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's Animator: keeps its parameters, and sends the animation events the host gives it
 // (AddClipEvent: a trigger, "Name=true"/"Name=false" for a bool, or null for the default clip when enabled) to its
-// object after their delay, as Unity's animation events are.
+// object after their delay (again every delay seconds for a looping clip), as Unity's animation events are.
 using System;
 using System.Collections.Generic;
 
@@ -21,6 +21,7 @@ namespace UnityEngine
             internal string method;
             internal float delay;
             internal bool unscaled;
+            internal bool loop;
         }
 
         internal class Pending
@@ -29,6 +30,7 @@ namespace UnityEngine
             internal string method;
             internal double due;
             internal bool unscaled;
+            internal double repeat;
         }
 
         internal static readonly List<Pending> events = new List<Pending>();
@@ -56,9 +58,10 @@ namespace UnityEngine
             return names.TryGetValue(id, out n) ? n : id.ToString();
         }
 
-        public void AddClipEvent(string trigger, string method, float delay, bool unscaled = false)
+        // loop: the clip loops, sending the event every delay seconds while the animator stays enabled.
+        public void AddClipEvent(string trigger, string method, float delay, bool unscaled = false, bool loop = false)
         {
-            clipEvents.Add(new ClipEvent { trigger = trigger, method = method, delay = delay, unscaled = unscaled });
+            clipEvents.Add(new ClipEvent { trigger = trigger, method = method, delay = delay, unscaled = unscaled, loop = loop });
         }
 
         public void SetTrigger(string name)
@@ -132,7 +135,7 @@ namespace UnityEngine
                 if (e.trigger == trigger)
                 {
                     bool unscaled = e.unscaled || updateMode == AnimatorUpdateMode.UnscaledTime;
-                    events.Add(new Pending { animator = this, method = e.method, unscaled = unscaled, due = (unscaled ? Engine.unscaled : Engine.time) + e.delay / speed });
+                    events.Add(new Pending { animator = this, method = e.method, unscaled = unscaled, due = (unscaled ? Engine.unscaled : Engine.time) + e.delay / speed, repeat = e.loop ? e.delay / speed : 0 });
                 }
             }
         }
@@ -154,6 +157,11 @@ namespace UnityEngine
                 else if ((p.unscaled ? Engine.unscaled : Engine.time) + 1e-5 >= p.due)
                 {
                     events.Remove(p);
+                    if (p.repeat > 0)
+                    {
+                        p.due += p.repeat;
+                        events.Add(p);
+                    }
                     p.animator.gameObject.SendMessage(p.method);
                 }
             }

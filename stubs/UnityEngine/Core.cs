@@ -614,6 +614,7 @@ namespace UnityEngine
         internal bool enabledValue = true;
         internal bool awoken;
         internal bool enableCalled;
+        internal int enabledPass;
 
         public bool enabled
         {
@@ -647,6 +648,7 @@ namespace UnityEngine
         internal virtual void EngineEnable()
         {
             enableCalled = true;
+            enabledPass = Engine.pass;
         }
 
         internal virtual void EngineDisable()

@@ -34,6 +34,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         internal static double time, unscaled;
         static double fixedAccum;
+        internal static int pass;
         static int suspend;
         static string pendingScene;
         static AsyncOperation pendingOp;
@@ -458,8 +459,10 @@ namespace UnityEngine
             }
         }
 
+        // A behaviour enabled during a pass (Update, ...) joins from the next one, as in Unity.
         static void CallAll(string name)
         {
+            int p = ++pass;
             foreach (GameObject go in objects.ToArray())
             {
                 if (!go.activeInHierarchy)
@@ -468,7 +471,7 @@ namespace UnityEngine
                 }
                 foreach (Component c in go.components.ToArray())
                 {
-                    if (c is MonoBehaviour m && m.started && m.enabledValue && !m.destroyed && go.activeInHierarchy)
+                    if (c is MonoBehaviour m && m.started && m.enabledValue && !m.destroyed && go.activeInHierarchy && m.enabledPass != p)
                     {
                         Message(m, name, null);
                     }
