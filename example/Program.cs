@@ -245,6 +245,9 @@ public static class Program
 		GameObject fridge = GameObject.FindGameObjectWithTag("CanFridge");
 		if (fridge != null && fridge.transform.position.x < 540)
 			open.Add("Fridge (owned cans: " + OwnedCans(fridge.GetComponent<FridgeScript>()) + ")");
+		GameObject fridgeButton = GameObject.FindGameObjectWithTag("FridgeButton");
+		if (fridgeButton != null && Shaking(fridgeButton.GetComponent<Animator>(), "Pulse", "StopPulse"))
+			Console.WriteLine("fridge button: pulsing (new cans)");
 		if (Engine.ActiveSceneName == "GamePlayScene")
 		{
 			if (open.Count > 0)
@@ -288,7 +291,12 @@ public static class Program
 		List<string> owned = new List<string>();
 		foreach (GameObject can in fridge.canArray)
 			if (can.GetComponent<Image>().sprite == can.transform.GetChild(0).GetComponent<Image>().sprite)
-				owned.Add(can.name);
+				owned.Add(can.name + (Shaking(can.GetComponent<Animator>(), "ShakeOn", "ShakeOff") ? " (new, shaking)" : ""));
 		return owned.Count == 0 ? "none" : string.Join(" ", owned);
+	}
+
+	static bool Shaking(Animator animator, string on, string off)
+	{
+		return animator != null && animator.GetBool(on) && !animator.GetBool(off);
 	}
 }

@@ -76,8 +76,8 @@ public class AdsManager : MonoBehaviour
 
 	private void Start()
 	{
-		// The C counter is reset on every launch, so C intervals never carry over between
-		// sessions, unlike A and B.
+		// The G counter is reset on every launch, so G intervals never carry over between
+		// sessions, unlike L and B.
 		SecurePlayerPrefs.SetInt(POPs.G.ToString(), 0, "SECURE_PREFS_KEY");
 		dontShowBannerOnExit = true;
 		// The first launch only sets the flag and shows nothing; later launches roll 0..99, so

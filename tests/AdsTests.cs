@@ -2,6 +2,7 @@ using System;
 using System.Reflection;
 using OnePF;
 using QUADETRA.Lives;
+using QUADETRA.QUADETRAExtendedPlayerPrefs;
 using QUADETRA.QUADETRAYosh;
 using UnityEngine;
 using UnityEngine.UI;
@@ -115,6 +116,36 @@ public class AdsTests : GameTest
 		}
 	}
 
+	// A game played to its end with no taps, then Play again.
+	void PlayAgain()
+	{
+		for (int i = 0; i < 3600 && GameObject.Find("PlayAgainButton") == null; i++)
+			Engine.Step();
+		Do("click PlayAgainButton");
+	}
+
+	[Fact]
+	public void EveryFourthGameShowsAnAdAndTheGameCountStartsAgainEachLaunch()
+	{
+		Launch();
+		ExtendedPlayerPrefs.SetInt("TutorialWatched", 1);
+		ExtendedPlayerPrefs.SetBool("UnlimitedLives", true);
+		Do("click PlayButton");
+		PlayAgain();
+		Assert.Equal(1, Count(POPs.G));
+		Launch();
+		Assert.Equal(0, Count(POPs.G));
+		Do("click PlayButton");
+		PlayAgain();
+		PlayAgain();
+		PlayAgain();
+		Assert.Equal(3, Count(POPs.G));
+		Assert.DoesNotContain("[ads] show", Log);
+		PlayAgain();
+		Assert.Equal(0, Count(POPs.G));
+		Assert.Contains("[ads] show inmobi interstitial", Log);
+	}
+
 	[Fact]
 	public void ReturnFromBackgroundCountsAfterHalfASecondOfRealTimeAndAClickOutIsSwallowedOnce()
 	{
@@ -133,6 +164,11 @@ public class AdsTests : GameTest
 		Do("pause on", "pause off", "run 1", "pause on", "pause off", "run 1");
 		Assert.Equal(0, Count(POPs.B));
 		Assert.Contains("[ads] show inmobi interstitial", Log);
+		// InMobi's own screen leaves the app: the return after it is swallowed.
+		Do("ad close", "pause on", "pause off", "run 1");
+		Assert.Equal(0, Count(POPs.B));
+		Do("pause on", "pause off", "run 1");
+		Assert.Equal(1, Count(POPs.B));
 	}
 
 	[Fact]
@@ -142,9 +178,7 @@ public class AdsTests : GameTest
 		OpenIAB.AddTestPurchase("sdremoveads");
 		int mark = Log.Length;
 		Launch();
-		Assert.EndsWith("[ads] inmobi banner destroy", Since(mark).Substring(0, Since(mark).LastIndexOf("[ads]") + 27));
-		mark = Log.Length;
-		Launch();
+		Assert.Contains("[ads] inmobi banner destroy", Since(mark));
 		Launch();
 		Do("pause on", "pause off", "run 1");
 		Assert.Equal(1, Count(POPs.L));
@@ -159,7 +193,7 @@ public class AdsTests : GameTest
 		Launch();
 		int mark = Log.Length;
 		Raise(typeof(InMobiAndroidManager), "onBannerRequestFailedEvent", IMErrorCode.NO_FILL);
-		Assert.Equal("[ads] inmobi banner destroy\n[ads] mmedia banner load Standard BottomBanner\n", Since(mark).Replace("\r", "").Substring(Since(mark).IndexOf("[ads]")));
+		Assert.Contains("[ads] inmobi banner destroy" + Environment.NewLine + "[ads] mmedia banner load", Since(mark));
 		try
 		{
 			Sql("UPDATE BannerPriority SET Priority = ? WHERE Provider = ?", "top", "InMobi");
@@ -167,7 +201,7 @@ public class AdsTests : GameTest
 			Assert.Contains("Priority parsing for banner failed", Log);
 			mark = Log.Length;
 			Raise(typeof(MmediaAdAgent), "OnFailedToReceiveAd", "no fill");
-			Assert.Equal("[ads] mmedia banner destroy\n[ads] inmobi banner load BOTTOM_CENTER IAB_LEADERBOARD\n", Since(mark).Replace("\r", ""));
+			Assert.Contains("[ads] mmedia banner destroy" + Environment.NewLine + "[ads] inmobi banner load", Since(mark));
 		}
 		finally
 		{

@@ -49,6 +49,7 @@ public abstract class GameTest : IDisposable
 	{
 		Engine.Start(StartScene.Name);
 		RunUntilScene("MainMenuScene");
+		Engine.Step();
 	}
 
 	protected void RunUntilScene(string scene, float seconds = 10)

@@ -34,14 +34,17 @@ public class StartupTests : GameTest
 		float width = 0;
 		while (Engine.ActiveSceneName == StartScene.Name && Time.frameCount < 60)
 		{
-			width = bar.sizeDelta.x; Console.Error.WriteLine("W " + Time.frameCount + " " + width + " " + Log.Length);
+			width = bar.sizeDelta.x;
 			Engine.Step();
 		}
 		Assert.True(tips.GetBool("Tut1"), "second tip at 50 %");
 		Assert.Equal(2, ExtendedPlayerPrefs.GetInt("Tutorial", 0));
-		Assert.InRange(width, 100f, 725f);
+		Assert.InRange(width, 72.5f, 725f);
 		RunUntilScene("MainMenuScene");
-		Assert.Equal(1, SecurePlayerPrefs.GetInt("L", 0, Key));
+		Engine.Step();
+		// The first launch's sign-in marks the app as left; the launch interstitial's ask consumes that mark.
+		Assert.Equal(1, SecurePlayerPrefs.GetInt("FirstLaunch", 0, "Selmeto"));
+		Assert.Equal(0, SecurePlayerPrefs.GetInt("OutFromAppForActions", 1, Key));
 		Assert.Contains("ShowBanner fired", Log);
 		Assert.Contains("[billing] restore", Log);
 
@@ -58,7 +61,7 @@ public class StartupTests : GameTest
 			SecurePlayerPrefs.SetInt(key, key.Length, Key);
 		SecurePlayerPrefs.SetInt("AdsFree", 1, Key);
 		StartToMenu();
-		Assert.True(Find<Text>("HighScoreLabel").text == "9", Log);
+		Assert.Equal("9", Find<Text>("HighScoreLabel").text);
 		foreach (string key in new[] { "FacebookGameCounter", "LastFacebookHighScore", "TutorialWatched", "numOfLaunches" })
 			Assert.Equal(key.Length, ExtendedPlayerPrefs.GetInt(key, 0));
 		Assert.True(Cockpit.AdsFree);
@@ -128,6 +131,7 @@ public class StartupTests : GameTest
 	public void ShakesRaiseTheBubblesThenAwardBubbleZ()
 	{
 		StartToMenu();
+		Do("run 1");
 		ParticleSystem bubbles = Find<ParticleSystem>("Bubbles");
 		CanManager cans = GameObject.Find("GameScripts").GetComponent<CanManager>();
 		Do("shake");

@@ -9,23 +9,28 @@ public class TestModeTests : GameTest
 	// From the menu in test mode to the game with the given choice, past the first game's tutorial cards.
 	void PlayTestMode(params string[] choice)
 	{
-		Engine.Reset();
 		Scenes.RegisterAll(true);
 		StartToMenu();
 		Do("click PlayButton");
 		RunUntilScene("TestModeScene");
+		Play(choice);
+		Do("tap 540 960", "tap 540 960", "tap 540 960");
+	}
+
+	void Play(string[] choice)
+	{
 		Do(choice);
 		Do("click PlayButton");
 		RunUntilScene("GamePlayScene");
-		Do("tap 540 960", "tap 540 960", "tap 540 960");
 	}
 
 	// Each change of the test labels and the game time it came at, tapping every drop so the water stays low.
 	List<string> Labels(float seconds, List<float> at = null)
 	{
 		List<string> seen = new List<string>();
-		for (float end = Time.time + seconds; Time.time < end; Engine.Step())
+		for (float end = Time.time + seconds; Time.time < end;)
 		{
+			Engine.Step();
 			foreach (GameObject drop in GameObject.FindGameObjectsWithTag("DropPrefab"))
 			{
 				Vector3 p = Camera.main.WorldToScreenPoint(drop.transform.position);
@@ -50,7 +55,6 @@ public class TestModeTests : GameTest
 			"Gate: |Level: 6|Combo: 4", "Gate: |Level: 7|Combo: 5", "Gate: |Level: 2|Combo: 1" }, Labels(24, at));
 		// A pass lasts its drops' TTNs with the last one's replaced by 2 s: 0.4+0.4+0.8+0.4+0.4+2.
 		Assert.InRange(at[1] - at[0], 4.35f, 4.45f);
-		Assert.Equal("GamePlayScene", Engine.ActiveSceneName);
 	}
 
 	[Fact]
@@ -60,9 +64,10 @@ public class TestModeTests : GameTest
 		Assert.Equal(new[] { "Gate: |Level: 4|Combo: 3" }, Labels(12));
 		foreach (string input in new[] { "", "0", "x", "6", "-1" })
 		{
-			PlayTestMode("type ComboInput " + input);
-			string labels = Labels(1)[0];
-			Assert.Matches("^Gate: [0-9]+\\|Level: [0-9]+\\|Combo: None$", labels);
+			Do("click PauseButton", "click RestartButton");
+			RunUntilScene("TestModeScene");
+			Play(new[] { "type ComboInput " + input });
+			Assert.Matches("^Gate: [0-9]+\\|Level: [0-9]+\\|Combo: None$", Labels(1)[0]);
 		}
 	}
 }

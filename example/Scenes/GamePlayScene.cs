@@ -215,6 +215,8 @@ public static class GamePlayScene
 		popup.NewBestSprite = Ui("NewBestSprite", panel, 200, 100);
 		popup.HighScoreSFX = Sound("HighScoreSFX", panel);
 		FacebookManager share = (popup.ShareButton = Ui("ShareButton", panel, 300, 120)).AddComponent<FacebookManager>();
+		share.appName = "Soda Drops";
+		share.shareUrl = "https://play.google.com/store/apps/details?id=YOUR_PACKAGE_NAME";
 		popup.ShareButton.Click(() => share.Share("I just scored in Soda Drops!"));
 		RewardedVideoScript video = over.AddComponent<RewardedVideoScript>();
 		popup.WatchVideoButton = Ui("WatchVideoButton", panel, 300, 120);
@@ -253,7 +255,7 @@ public static class GamePlayScene
 		water.floater = floater;
 		water.dropFellSameColor = Sound("DropFellSameColor", sounds);
 		water.dropFellDifferentColor = Sound("DropFellDifferentColor", sounds);
-		water.iceCube = Sound("IceCube", sounds);
+		water.iceCube = Sound("IceCubeSound", sounds);
 		WaterManager manager = waterGo.AddComponent<WaterManager>();
 		manager.staticWave = StaticWave(floater);
 		manager.iceCube = IceCube(274);
@@ -285,8 +287,9 @@ public static class GamePlayScene
 		if (ui == null || waterGo == null)
 			return;
 		GamePlayScript game = ui.GetComponent<GamePlayScript>();
+		Image bar = GameObject.FindGameObjectWithTag("RouletteBar").GetComponent<Image>();
 		Console.WriteLine("score: " + string.Join(" / ", GameObject.FindGameObjectsWithTag("GPScoreLabel").Select(l => l.GetComponent<Text>().text))
-			+ " (game " + game.GetScore() + "), dice " + Field(game, "rouletteCounter"));
+			+ " (game " + game.GetScore() + "), dice " + Field(game, "rouletteCounter") + ", roulette bar " + (bar.enabled ? Mathf.RoundToInt(bar.transform.localScale.x * 100) + "%" : "hidden"));
 		WaterManager manager = waterGo.GetComponent<WaterManager>();
 		Water water = waterGo.GetComponent<Water>();
 		List<string> layers = new List<string>();
@@ -311,8 +314,8 @@ public static class GamePlayScene
 				open.Add("tutorial card " + tut.name);
 		if (game.pauseScreen.activeSelf)
 			open.Add("pause screen");
-		if ((bool)Field(game, "roulettePlaying"))
-			open.Add("roulette spinning");
+		if (!(bool)Field(game, "rouletteEnded"))
+			open.Add("roulette " + ((bool)Field(game, "roulettePlaying") ? "spinning" : "stopped") + " at layer " + ((int)Field(manager, "rouletteCounter") + 1));
 		GameOverPopUpScript popup = GameObject.FindGameObjectWithTag("GameOverCanvas").GetComponent<GameOverPopUpScript>();
 		if (popup.GameOverCanvas.activeInHierarchy)
 		{

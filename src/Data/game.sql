@@ -12,22 +12,22 @@ INSERT INTO GameParameters (Name, Value) VALUES
  ('ScoreForFirstRoulette', '700'),
  ('ScoreForOtherRoulette', '7000');
 
--- One row a gate: drops to release (DropMin..DropMax) with ReleaseMin..ReleaseMax seconds between
--- them from the first Colors colours; a gate with Combo > 0 plays that many random combos of
--- level <= Colors instead.
+-- One row a gate, numbered from 1 (GetNextGate moves its counter on before the lookup): drops to
+-- release (DropMin..DropMax) with ReleaseMin..ReleaseMax seconds between them from the first Colors
+-- colours; a gate with Combo > 0 plays that many random combos of level <= Colors instead.
 CREATE TABLE ReleaseManager (Gate TEXT PRIMARY KEY, DropMin TEXT, DropMax TEXT, ReleaseMin TEXT, ReleaseMax TEXT, Colors TEXT, Combo TEXT);
 INSERT INTO ReleaseManager (Gate, DropMin, DropMax, ReleaseMin, ReleaseMax, Colors, Combo) VALUES
- ('0', '3', '5', '1.4', '1.8', '2', '0'),
- ('1', '4', '6', '1.2', '1.6', '2', '0'),
- ('2', '5', '7', '1.1', '1.5', '3', '0'),
- ('3', '0', '0', '0', '0', '3', '1'),
- ('4', '6', '8', '1.0', '1.4', '4', '0'),
- ('5', '6', '9', '0.9', '1.3', '4', '0'),
- ('6', '0', '0', '0', '0', '4', '2'),
- ('7', '8', '10', '0.8', '1.2', '5', '0'),
- ('8', '8', '12', '0.7', '1.1', '6', '0'),
- ('9', '0', '0', '0', '0', '6', '2'),
- ('10', '10', '14', '0.6', '1.0', '7', '0');
+ ('1', '3', '5', '1.4', '1.8', '2', '0'),
+ ('2', '4', '6', '1.2', '1.6', '2', '0'),
+ ('3', '5', '7', '1.1', '1.5', '3', '0'),
+ ('4', '0', '0', '0', '0', '3', '1'),
+ ('5', '6', '8', '1.0', '1.4', '4', '0'),
+ ('6', '6', '9', '0.9', '1.3', '4', '0'),
+ ('7', '0', '0', '0', '0', '4', '2'),
+ ('8', '8', '10', '0.8', '1.2', '5', '0'),
+ ('9', '8', '12', '0.7', '1.1', '6', '0'),
+ ('10', '0', '0', '0', '0', '6', '2'),
+ ('11', '10', '14', '0.6', '1.0', '7', '0');
 
 -- One row a drop of a combo: ComboIndex 1..n in order, DropLocation a column 1..13, DropColor 1..7
 -- (8: random among the first ComboLevel colours), TTN seconds until the next drop.

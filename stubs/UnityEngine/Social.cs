@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's Social API (UnityEngine.Social, UnityEngine.SocialPlatforms): the active platform
-// (by default a local one) is signed out until localUser.Authenticate; ReportScore answers through its callback,
-// false while signed out.
+// (by default a local one) is signed out until localUser.Authenticate; ReportScore prints and answers through its
+// callback, false while signed out.
 using System;
 using UnityEngine.SocialPlatforms;
 
@@ -56,6 +56,7 @@ namespace UnityEngine.SocialPlatforms
 
         public void ReportScore(long score, string board, Action<bool> callback)
         {
+            Console.WriteLine("[social] report score " + score + " to " + board + (user.authenticated ? "" : " (signed out)"));
             callback?.Invoke(user.authenticated);
         }
     }
