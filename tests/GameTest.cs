@@ -23,6 +23,10 @@ public abstract class GameTest : IDisposable
 		PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N") + ".txt");
 		Console.SetOut(output);
 		Scenes.RegisterAll(false);
+		// The game's lives relay is kept for the whole process; the engine's reset destroyed it, as a new start would.
+		_ = QUADETRA.QUADETRAUtils.SingletonGO<QUADETRA.Lives.LivesController>.Instance;
+		Engine.SendApplicationPause(false);
+		QUADETRA.Lives.LivesFactory.Get(QUADETRA.Lives.LivesIdentifiers.Main).RefillLives();
 	}
 
 	public void Dispose()
