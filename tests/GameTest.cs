@@ -26,7 +26,12 @@ public abstract class GameTest : IDisposable
 		// The game's lives relay is kept for the whole process; the engine's reset destroyed it, as a new start would.
 		_ = QUADETRA.QUADETRAUtils.SingletonGO<QUADETRA.Lives.LivesController>.Instance;
 		Engine.SendApplicationPause(false);
-		QUADETRA.Lives.LivesFactory.Get(QUADETRA.Lives.LivesIdentifiers.Main).RefillLives();
+		// It also keeps the lives of the last test in memory: spend a left-over extra life, then refill (which ends the
+		// extra life's wait), as a fresh install starts.
+		QUADETRA.Lives.LivesManager lives = QUADETRA.Lives.LivesFactory.Get(QUADETRA.Lives.LivesIdentifiers.Main);
+		if (lives.CanConsumeExtraLife())
+			lives.ConsumeLives(1);
+		lives.RefillLives();
 	}
 
 	public void Dispose()

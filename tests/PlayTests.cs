@@ -9,18 +9,13 @@ using static System.FormattableString;
 // Playing a game: drops, taps, water, ice cubes, swipe combos, score and game over.
 public class PlayTests : GameTest
 {
-	GamePlayScript Game
-	{
-		get { return Find<GamePlayScript>("GamePlayUI"); }
-	}
+	GamePlayScript Game => Find<GamePlayScript>("GamePlayUI");
 
 	readonly LivesManager lives = LivesFactory.Get(LivesIdentifiers.Main);
 
-	// From the menu's Play past the three tutorial cards; the lives the process keeps are refilled first.
+	// From the menu's Play past the three tutorial cards.
 	void Play(Action atMenu = null)
 	{
-		PlayerPrefs.SetInt("Main_MaxLivesAmount", 5);
-		lives.RefillLives();
 		StartToMenu();
 		atMenu?.Invoke();
 		Do("click PlayButton");
@@ -64,10 +59,7 @@ public class PlayTests : GameTest
 		return Log.Substring(from).Split('\n').First(l => l.StartsWith("layers")).Substring(24).Trim();
 	}
 
-	float WaterY()
-	{
-		return Find<Water>("WaterManager").transform.position.y;
-	}
+	float WaterY() => Find<Water>("WaterManager").transform.position.y;
 
 	[Fact]
 	public void AGameGoesFromPlayToTheGameOverPopupAndPlaysAgain()

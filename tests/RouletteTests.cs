@@ -15,11 +15,6 @@ public class RouletteTests : GameTest
 	Water water;
 	DropManager drops;
 
-	public RouletteTests()
-	{
-		LivesFactory.Get(LivesIdentifiers.Main).RefillLives();
-	}
-
 	static T Get<T>(object o, string field)
 	{
 		return (T)o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);

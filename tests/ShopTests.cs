@@ -11,13 +11,6 @@ using Xunit;
 
 public class ShopTests : GameTest
 {
-	// The lives manager lives for the whole process: five full lives again under this test's fresh prefs.
-	public ShopTests()
-	{
-		ExtendedPlayerPrefs.SetInt("Main_MaxLivesAmount", 5);
-		Lives().RefillLives();
-	}
-
 	static bool Unlimited
 	{
 		get { return ExtendedPlayerPrefs.GetBool("UnlimitedLives", false); }
@@ -36,6 +29,13 @@ public class ShopTests : GameTest
 	static LivesManager Lives()
 	{
 		return LivesFactory.Get(LivesIdentifiers.Main);
+	}
+
+	// An extra life another test left on the process-wide manager goes too.
+	static void SpendAllLives()
+	{
+		while (Lives().CanConsumeLives())
+			Lives().ConsumeLives(1);
 	}
 
 	// Online: the paid path needs the hosts line that points www.google.com at 127.0.0.1 (.ci/run adds it).
@@ -107,7 +107,7 @@ public class ShopTests : GameTest
 	public void PaidRefillAndBundleGrantLivesAdsFreeAndUnlimited()
 	{
 		StartOnline();
-		Lives().ConsumeLives(3);
+		SpendAllLives();
 		OpenIAB.AddTestPurchase("sdr_refilllives");
 		Do("click RefillLivesButton");
 		Assert.Equal(5, Lives().GetCurrentLives());
@@ -123,10 +123,10 @@ public class ShopTests : GameTest
 	public void NoLivesPopupRefillsFreeOnceThenOnlyWhenPaid()
 	{
 		StartOnline(false);
-		Lives().ConsumeLives(5);
+		SpendAllLives();
 		Do("click PlayButton", "click RefillButton");
 		Assert.Equal("Ready to go!", Find<Text>("NoLivesTitle").text);
-		Lives().ConsumeLives(5);
+		SpendAllLives();
 		Do("click NoLivesHomeButton", "run 1", "click PlayButton");
 		Assert.Equal("Refill Lives: $0.99", Find<Text>("RefillPriceText").text);
 		Do("click RefillButton");
@@ -148,7 +148,7 @@ public class ShopTests : GameTest
 		Assert.Equal(new Vector2(0, 120), Find<RectTransform>("LivesView").anchoredPosition);
 		Assert.Equal(-281, RestoreY());
 
-		Lives().ConsumeLives(2);
+		SpendAllLives();
 		OpenIAB.AddTestPurchase("sdr_refilllives");
 		OpenIAB.AddTestPurchase("sdr_specialunlimitednoads");
 		Do("click RestoreButton");
