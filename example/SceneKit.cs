@@ -84,6 +84,17 @@ public static class SceneKit
 		return go;
 	}
 
+	// A shop button: its PurchaseButtonScript buys the product behind the please-wait overlay.
+	public static GameObject Purchase(string name, GameObject parent, IAPProductEnum product, GameObject pleaseWait)
+	{
+		GameObject button = UIButton(name, parent);
+		PurchaseButtonScript purchase = button.AddComponent<PurchaseButtonScript>();
+		purchase.Product = product;
+		purchase.PleaseWait = pleaseWait;
+		button.Click(purchase.ButtonClicked);
+		return button;
+	}
+
 	public static Text Label(string name, GameObject parent, string text = "")
 	{
 		Text label = Obj(name, parent).AddComponent<Text>();

@@ -264,16 +264,6 @@ public static class GamePlayScene
 		manager.gameOverContainer = container;
 	}
 
-	static GameObject Purchase(string name, GameObject parent, IAPProductEnum product, GameObject wait)
-	{
-		GameObject go = Ui(name, parent, 300, 120);
-		PurchaseButtonScript buy = go.AddComponent<PurchaseButtonScript>();
-		buy.Product = product;
-		buy.PleaseWait = wait;
-		go.Click(buy.ButtonClicked);
-		return go;
-	}
-
 	static object Field(object o, string name)
 	{
 		return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);

@@ -98,16 +98,6 @@ public static class MainMenuScene
 		return page;
 	}
 
-	static GameObject Purchase(string name, GameObject parent, IAPProductEnum product, GameObject pleaseWait)
-	{
-		GameObject button = UIButton(name, parent);
-		PurchaseButtonScript purchase = button.AddComponent<PurchaseButtonScript>();
-		purchase.Product = product;
-		purchase.PleaseWait = pleaseWait;
-		button.Click(purchase.ButtonClicked);
-		return button;
-	}
-
 	static GameObject Shop(GameObject canvas, GameObject pleaseWait)
 	{
 		GameObject shop = UI("Shop", canvas, null, 1080, 1920);
