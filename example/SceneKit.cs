@@ -57,12 +57,8 @@ public static class SceneKit
 	// A UI object: a RectTransform of the given size.
 	public static GameObject UI(string name, GameObject parent = null, string tag = null, float width = 0, float height = 0)
 	{
-		GameObject go = new GameObject(name);
+		GameObject go = Obj(name, parent, tag);
 		go.AddComponent<RectTransform>().sizeDelta = new Vector2(width, height);
-		if (parent != null)
-			go.transform.SetParent(parent.transform, false);
-		if (tag != null)
-			go.tag = tag;
 		return go;
 	}
 
