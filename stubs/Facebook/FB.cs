@@ -10,12 +10,6 @@ namespace Facebook
 
     public class FBResult
     {
-        public FBResult(string text)
-        {
-            Text = text;
-        }
-
-        public string Text { get; private set; }
     }
 
     public static class FB
@@ -37,7 +31,7 @@ namespace Facebook
         {
             IsLoggedIn = true;
             Console.WriteLine("[facebook] login");
-            callback?.Invoke(new FBResult("logged in"));
+            callback?.Invoke(new FBResult());
         }
 
         public static void Logout()

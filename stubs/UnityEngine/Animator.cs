@@ -6,13 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum AnimatorUpdateMode
-    {
-        Normal,
-        AnimatePhysics,
-        UnscaledTime
-    }
-
     public class Animator : Behaviour
     {
         class ClipEvent
@@ -39,7 +32,6 @@ namespace UnityEngine
         [NonSerialized]
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         public float speed = 1f;
-        public AnimatorUpdateMode updateMode;
 
         public static int StringToHash(string name)
         {
@@ -73,11 +65,6 @@ namespace UnityEngine
         public void SetTrigger(int id)
         {
             SetTrigger(Name(id));
-        }
-
-        public void ResetTrigger(string name)
-        {
-            parameters[name] = false;
         }
 
         public void SetBool(string name, bool value)
@@ -134,7 +121,7 @@ namespace UnityEngine
             {
                 if (e.trigger == trigger)
                 {
-                    bool unscaled = e.unscaled || updateMode == AnimatorUpdateMode.UnscaledTime;
+                    bool unscaled = e.unscaled;
                     events.Add(new Pending { animator = this, method = e.method, unscaled = unscaled, due = (unscaled ? Engine.unscaled : Engine.time) + e.delay / speed, repeat = e.loop ? e.delay / speed : 0 });
                 }
             }

@@ -11,21 +11,13 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public bool mute;
-        public bool isPlaying;
 
         public void Play()
         {
-            isPlaying = true;
-        }
-
-        public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f)
-        {
-            isPlaying = true;
         }
 
         public void Stop()
         {
-            isPlaying = false;
         }
     }
 

@@ -19,11 +19,6 @@ namespace UnityEngine
             set { Component c = this as Component; if (c != null) c.gameObject.objectName = value; else objectName = value; }
         }
 
-        public int GetInstanceID()
-        {
-            return id;
-        }
-
         public override string ToString()
         {
             return destroyed ? "null" : name + " (" + GetType().FullName + ")";
@@ -162,14 +157,6 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (Type t in components)
-            {
-                AddComponent(t);
-            }
-        }
-
         internal GameObject(string name, bool prefab, bool rect = false)
         {
             this.name = name;
@@ -201,11 +188,6 @@ namespace UnityEngine
         public bool activeInHierarchy
         {
             get { Transform p = transform.parentT; return active && (p == null || p.go.activeInHierarchy); }
-        }
-
-        public bool CompareTag(string t)
-        {
-            return tag == t;
         }
 
         public void SetActive(bool value)
@@ -373,11 +355,6 @@ namespace UnityEngine
             set { go.tag = value; }
         }
 
-        public bool CompareTag(string t)
-        {
-            return go.tag == t;
-        }
-
         public T GetComponent<T>()
         {
             return go.GetComponent<T>();
@@ -445,18 +422,6 @@ namespace UnityEngine
         {
             get { return parentT == null ? localRot : parentT.rotation * localRot; }
             set { localRot = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
-        }
-
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return localRot.eulerAngles; }
-            set { localRot = Quaternion.Euler(value); }
         }
 
         public Vector3 lossyScale
@@ -550,11 +515,6 @@ namespace UnityEngine
             return Find(n);
         }
 
-        public void Translate(Vector3 translation)
-        {
-            position += translation;
-        }
-
         public IEnumerator GetEnumerator()
         {
             return children.ToArray().GetEnumerator();
@@ -593,8 +553,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta;
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
 
         public Vector2 anchoredPosition
@@ -681,21 +639,6 @@ namespace UnityEngine
                 return null;
             }
             return Engine.StartCoroutine(this, routine);
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            Engine.StopCoroutines(co => co == routine);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            Engine.StopCoroutines(co => co.routine == routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Engine.StopCoroutines(co => co.owner == this);
         }
 
         public void Invoke(string methodName, float time)

@@ -107,7 +107,6 @@ namespace UnityEngine
                 LoadNow(name);
                 if (op != null)
                 {
-                    op.progress = 1f;
                     op.isDone = true;
                 }
             }

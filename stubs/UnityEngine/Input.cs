@@ -23,14 +23,12 @@ namespace UnityEngine
     {
         public int fingerId;
         public Vector2 position;
-        public Vector2 deltaPosition;
         public TouchPhase phase;
     }
 
     public static class Input
     {
         static readonly List<Touch> nextTouches = new List<Touch>();
-        static readonly Dictionary<int, Vector2> lastTouch = new Dictionary<int, Vector2>();
         static readonly HashSet<KeyCode> nextKeys = new HashSet<KeyCode>();
         static HashSet<KeyCode> keys = new HashSet<KeyCode>();
         static Touch[] frameTouches = new Touch[0];
@@ -68,10 +66,7 @@ namespace UnityEngine
 
         public static void SetTouch(Vector2 pos, TouchPhase phase, int fingerId = 0)
         {
-            Vector2 last;
-            Vector2 delta = phase != TouchPhase.Began && lastTouch.TryGetValue(fingerId, out last) ? pos - last : new Vector2(0, 0);
-            lastTouch[fingerId] = pos;
-            nextTouches.Add(new Touch { fingerId = fingerId, position = pos, deltaPosition = delta, phase = phase });
+            nextTouches.Add(new Touch { fingerId = fingerId, position = pos, phase = phase });
         }
 
         public static void SetMouse(Vector3 pos, bool down, bool up)
@@ -114,7 +109,6 @@ namespace UnityEngine
         {
             EndFrame();
             nextTouches.Clear();
-            lastTouch.Clear();
             nextKeys.Clear();
             nextDown = nextUp = false;
             nextMouse = mousePosition = acceleration = Vector3.zero;

@@ -182,19 +182,6 @@ namespace UnityEngine
                 (float)(cx * cy * sz - sx * sy * cz), (float)(cx * cy * cz + sx * sy * sz));
         }
 
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                double sx = 2 * (w * x - y * z);
-                double ex = Math.Abs(sx) >= 1 ? Math.PI / 2 * Math.Sign(sx) : Math.Asin(sx);
-                double ey = Math.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y));
-                double ez = Math.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z));
-                Func<double, float> deg = r => (float)((r * 180 / Math.PI + 360) % 360);
-                return new Vector3(deg(ex), deg(ey), deg(ez));
-            }
-        }
-
         public static Quaternion Inverse(Quaternion q)
         {
             float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;

@@ -47,8 +47,6 @@ namespace UnityEngine
         public Vector2 velocity;
         public float gravityScale = 1f;
         public float mass = 1f;
-        public bool isKinematic;
-        public bool simulated = true;
     }
 
     public static class Physics2D
@@ -99,7 +97,7 @@ namespace UnityEngine
             foreach (GameObject go in Engine.objects.ToArray())
             {
                 Rigidbody2D body = go.activeInHierarchy ? go.GetComponent<Rigidbody2D>() : null;
-                if (body != null && body.simulated && !body.isKinematic)
+                if (body != null)
                 {
                     body.velocity += gravity * (body.gravityScale * dt);
                     go.transform.position += (Vector3)(body.velocity * dt);
@@ -111,7 +109,7 @@ namespace UnityEngine
             for (int i = 0; i < colliders.Count; i++)
             {
                 Collider2D own = colliders[i];
-                if (bodies[i] == null || !bodies[i].simulated)
+                if (bodies[i] == null)
                 {
                     continue;
                 }

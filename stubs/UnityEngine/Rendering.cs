@@ -182,7 +182,6 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying;
         public Color startColor = Color.white;
         public float startLifetime = 5f;
         public float startSpeed = 5f;
@@ -190,12 +189,10 @@ namespace UnityEngine
 
         public void Play()
         {
-            isPlaying = true;
         }
 
         public void Stop()
         {
-            isPlaying = false;
         }
     }
 

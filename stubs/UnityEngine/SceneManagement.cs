@@ -5,18 +5,11 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-
-        public float progress { get; internal set; }
     }
 }
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
     public static class SceneManager
     {
         public static void LoadScene(string sceneName)
@@ -29,11 +22,5 @@ namespace UnityEngine.SceneManagement
             AsyncOperation op = new AsyncOperation();
             Engine.RequestLoad(sceneName, op);
             return op;
-        }
-
-        public static Scene GetActiveScene()
-        {
-            return new Scene { name = Engine.ActiveSceneName };
-        }
-    }
+        }    }
 }

@@ -19,11 +19,6 @@ namespace UnityEngine.Events
             calls.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            calls.Remove(call);
-        }
-
         public void Invoke()
         {
             foreach (UnityAction call in calls.ToArray())
@@ -41,11 +36,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             calls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            calls.Remove(call);
         }
 
         public void Invoke(T0 arg0)
@@ -79,20 +69,16 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
     }
 
     public struct SpriteState
     {
-        public Sprite highlightedSprite;
         public Sprite pressedSprite;
-        public Sprite disabledSprite;
     }
 
     public class Selectable : MonoBehaviour

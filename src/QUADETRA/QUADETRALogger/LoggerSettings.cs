@@ -2,8 +2,8 @@ using QUADETRA.QUADETRAUtils;
 
 namespace QUADETRA.QUADETRALogger
 {
-    public class LoggerSettings : SettingsObject<LoggerSettings>
-    {
-        public string AndroidLogTag;
-    }
+	public class LoggerSettings : SettingsObject<LoggerSettings>
+	{
+		public string AndroidLogTag;
+	}
 }
