@@ -481,8 +481,8 @@ public class AdsManager : MonoBehaviour
 	void OnApplicationPause(bool pauseStatus)
 	{
 		Debug.LogError("OnApplicationPause fired with status " + pauseStatus);
-		// Resume alternates with onAppPausedFinished: an armed flag schedules a B ad and disarms;
-		// a disarmed flag only re-arms, swallowing one resume.
+		// An armed onAppPausedFinished schedules a B ad and disarms until that ad re-arms it; a
+		// disarmed flag (left by InMobi's own ad) only re-arms, swallowing that ad's resume.
 		if (!pauseStatus)//coming back from app
 		{			
 			if (onAppPausedFinished)
@@ -503,6 +503,7 @@ public class AdsManager : MonoBehaviour
 		// Waits in real time because AppLovin sets timeScale to 0 while its ad is up.
 		yield return StartCoroutine(CoroutineUtil.WaitForRealSeconds(0.5f));
 		Debug.LogError("AdsManager applicationPaused");
+		onAppPausedFinished = true;
 		ShowInterstitial(POPs.B);
 	}
 

@@ -279,8 +279,6 @@ public class  Water: MonoBehaviour
 
 	public void CancelHighlight ()
     {        
-        GetScoreForWave();
-
         GameObject.FindGameObjectWithTag ("GamePlayUI").GetComponent<GamePlayScript> ().HighlightedDestroyed ();
         GameObject.FindGameObjectWithTag("WaterManager").GetComponent<WaterManager>().CleanColor(colorBeforeHighlight);
 

@@ -361,6 +361,7 @@ public class WaterManager : MonoBehaviour
 			canManager.GetRainManCan();
 		}
 		rouletteUsed = true;
+		CheckDieHard ();
 
 	}
 	private void CheckDieHard(){
@@ -438,8 +439,8 @@ public class WaterManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// This scans from the bottom for consecutive ice cubes matching the sequence. Any mismatch
-	/// resets the match to the start of the sequence.
+	/// This scans from the bottom for consecutive ice cubes matching the sequence. A mismatch
+	/// resets the match and resumes from the cube after the one where the broken match began.
 	/// </summary>
 	private bool CheckNetherlands(){
 		int index = 0;
@@ -450,6 +451,7 @@ public class WaterManager : MonoBehaviour
 				
 				counter++;
 			}else{
+				index-=counter;
 				counter=0;
 			}
 			if(counter >= netherlandColorIndexes.Length){
@@ -471,6 +473,7 @@ public class WaterManager : MonoBehaviour
 				
 				counter++;
 			}else{
+				index-=counter;
 				counter=0;
 			}
 			if(counter >= ukrainColorIdexes.Length){
@@ -492,6 +495,7 @@ public class WaterManager : MonoBehaviour
 				
 				counter++;
 			}else{
+				index-=counter;
 				counter=0;
 			}
 			if(counter >= colombiaColorIndexes.Length){
@@ -513,6 +517,7 @@ public class WaterManager : MonoBehaviour
 
 				counter++;
 			}else{
+				index-=counter;
 				counter=0;
 			}
 			// The can is checked for every full match found, and matching goes on after a reset,
@@ -755,9 +760,9 @@ public class WaterManager : MonoBehaviour
 	
 		
 	public void HandleFirstLayerDestruction(float objectHeight){
-        // If the top stored layer is a wave, it becomes the live water again. If not, the live
-        // water is hidden and its streak is reset.
-        if(waterObjects[waterObjects.Count-1].GetComponent<IndexScript>().objectType == IndexScript.WaterType.Wave){
+        // If the top stored layer is a wave, it becomes the live water again. If not, or if no
+        // layer is left, the live water is hidden and its streak is reset.
+        if(waterObjects.Count > 0 && waterObjects[waterObjects.Count-1].GetComponent<IndexScript>().objectType == IndexScript.WaterType.Wave){
             GetComponent<Water>().ChangeWaterPositionDown(objectHeight);
             GetComponent<Water>().ToggleWaterVisibility(true);
             GetComponent<Water>().notFirstDrop = false;

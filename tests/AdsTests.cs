@@ -155,13 +155,13 @@ public class AdsTests : GameTest
 		Assert.Equal(0, Count(POPs.B));
 		Do("run 0.2");
 		Assert.Equal(1, Count(POPs.B));
-		Do("pause on", "pause off", "run 1", "pause on", "pause off", "run 1");
+		Do("pause on", "pause off", "run 1");
 		Assert.Equal(2, Count(POPs.B));
 		Do("click MoreGamesButton", "pause on", "pause off", "run 1");
 		Assert.Equal(2, Count(POPs.B));
-		Do("pause on", "pause off", "run 1", "pause on", "pause off", "run 1");
+		Do("pause on", "pause off", "run 1");
 		Assert.Equal(3, Count(POPs.B));
-		Do("pause on", "pause off", "run 1", "pause on", "pause off", "run 1");
+		Do("pause on", "pause off", "run 1");
 		Assert.Equal(0, Count(POPs.B));
 		Assert.Contains("[ads] show inmobi interstitial", Log);
 		// InMobi's own screen leaves the app: the return after it is swallowed.

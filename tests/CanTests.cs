@@ -165,11 +165,12 @@ public class CanTests : GameTest
 		Pour(1, 5, 4, 0, 4, 1, 2, 2, 0);
 		SceneManager.LoadScene("GamePlayScene");
 		Do("run 0.1");
-		Pour(2, 2, 1, 1, 0);
+		// A flag that follows a partial match of its own colours counts (the second yellow begins the one here).
+		Pour(2, 2, 2, 1, 1);
 		Assert.False(Cans.IsCanAvailable(CanManager.BON_VOYAGE));
 		Pour(1, 5, 4, 0, 4, 1, 2, 2);
 		Assert.True(Cans.IsCanAvailable(CanManager.BON_VOYAGE));
-		Pour(3, 1, 6, 2, 0);
+		Pour(3, 3, 1, 6, 2, 0);
 		Assert.False(Cans.IsCanAvailable(CanManager.BE_PROUD));
 		Pour(4);
 		Assert.True(Cans.IsCanAvailable(CanManager.BE_PROUD));

@@ -17,18 +17,19 @@ public class LivesTests : GameTest
 	// Back to the app: the state the manager saved on leaving minutes ago, then the return reads it.
 	void Return(int saved, double minutesAway = 0, double secondsToNextLife = 1799)
 	{
+		Do("pause on");
 		ExtendedPlayerPrefs.SetInt("Main_MaxLivesAmount", 5);
 		ExtendedPlayerPrefs.SetBool("Main_FirstRun", true);
 		ExtendedPlayerPrefs.SetInt("Main_ExitLivesAmount", saved);
 		ExtendedPlayerPrefs.SetString("Main_ExitRemainingTime", secondsToNextLife.ToString());
-		Away(minutesAway, "focus on");
+		Away(minutesAway);
 	}
 
 	// The exit time the last save wrote, set minutes into the past, as an absence leaves it; then the return.
-	void Away(double minutes, string back = "pause off")
+	void Away(double minutes)
 	{
 		ExtendedPlayerPrefs.SetString("Main_ExitDateTime", DateTime.UtcNow.AddMinutes(-minutes).ToString());
-		Do(back, "run 0.1");
+		Do("pause off", "run 0.1");
 	}
 
 	string Screen()
@@ -68,6 +69,9 @@ public class LivesTests : GameTest
 		Assert.Equal(4, lives.GetCurrentLives());
 		BackToMenu();
 		Assert.Matches("DisplayText: Next life in (30:00|29:5\\d)\n(.|\n)*lives: full full full full filling 0%\n", Screen());
+		// A focus blip keeps the spent life.
+		Do("focus off", "focus on");
+		Assert.Equal(4, lives.GetCurrentLives());
 
 		ExtendedPlayerPrefs.SetBool("UnlimitedLives", true);
 		Play();
@@ -121,24 +125,28 @@ public class LivesTests : GameTest
 		Do("pause on");
 		Away(59);
 		Assert.False(lives.CanAddExtraLife());
+		// The wait ends while away: the slot is empty again, with no extra life given.
+		Do("pause on");
+		Away(2);
+		Assert.True(lives.CanAddExtraLife() && !lives.CanConsumeExtraLife());
 	}
 
 	[Fact]
 	public void TimeAwayAddsLivesAndALongAbsenceRefills()
 	{
-		// 10 minutes to the next life, 45 away: one life at 10, one at 40, 25 minutes to the next.
-		Return(1, 45, 600);
+		// 20 minutes to the next life, 35 away: one life at 20, 15 minutes to the next.
+		Return(1, 35, 1200);
 		StartToMenu();
 		Do("run 0.1");
-		Assert.Matches("DisplayText: Next life in (25:00|24:5\\d)\n(.|\n)*lives: full full full filling 17% empty\n", Screen());
+		Assert.Matches("DisplayText: Next life in (15:00|14:5\\d)\n(.|\n)*lives: full full filling 50% empty empty\n", Screen());
 
 		Do("pause on");
 		Away(20);
 		Assert.Equal(3, lives.GetCurrentLives());
-		Assert.Matches("DisplayText: Next life in (05:00|04:5\\d)\n", Screen());
+		Assert.Matches("DisplayText: Next life in (25:00|24:5\\d)\n", Screen());
 
-		Engine.SendApplicationQuit();
-		Away(200, "focus on");
+		Do("pause on");
+		Away(200);
 		Assert.Matches("DisplayText: Lives full\n(.|\n)*lives: full full full full full\n", Screen());
 	}
 

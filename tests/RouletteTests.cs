@@ -122,7 +122,8 @@ public class RouletteTests : GameTest
 		Assert.Equal(new[] { top, top - 1, top - 2 }, steps);
 		Do("focus off");
 		Assert.False(game.pauseScreen.activeSelf);
-		Engine.Run(0.4f);
+		// A stopped roulette slows down over nine more steps: stopped on layer 8, it comes round to the live water.
+		RunUntil(() => Get<int>(manager, "rouletteCounter") == 8, 3);
 		Do("tap 540 960");
 		int flashes = 0;
 		bool lit = false;
@@ -162,14 +163,16 @@ public class RouletteTests : GameTest
 		{
 			Assert.False(Cans.IsCanAvailable(CanManager.ALWAYS_BET_ON_RED));
 			drops.ClearDropsForGameOver();
-			Land(Enumerable.Repeat(4, 18));
+			// Six red cubes; after the first spin, red live water on top of them too.
+			Land(Enumerable.Repeat(4, spin == 0 ? 18 : 19));
 			RunUntil(() => Get<bool>(game, "roulettePlaying"), 2);
 			Do("tap 540 960");
 			RunUntil(() => Get<bool>(game, "rouletteEnded"));
 			Assert.Empty(Layers);
+			Assert.Equal(0, water.dropStreakCounter);
+			Assert.True(Cans.IsCanAvailable(CanManager.DIE_HARD));
 		}
 		Assert.True(Cans.IsCanAvailable(CanManager.ALWAYS_BET_ON_RED));
-		Assert.True(Cans.IsCanAvailable(CanManager.DIE_HARD));
 	}
 
 	[Fact]

@@ -18,19 +18,5 @@ namespace QUADETRA.Lives
 		public static event Action OnAppUpdate;
 
 		public static event Action OnAppQuit;
-
-		/// <summary>
-		/// Only gaining focus is forwarded, which reloads saved state.
-		/// </summary>
-		private void OnApplicationFocus(bool hasFocus)
-		{
-			if(OnAppFocus == null)
-				return;
-
-			if(hasFocus)
-			{
-				OnAppFocus();
-			}
-		}
 	}
 }

@@ -156,8 +156,8 @@ namespace QUADETRA.Lives
 			}
 
 			// Uses the slot state read before the reset above, so a slot that was occupied with no
-			// cooldown running comes back as an available extra life.
-			if(CanAddExtraLife() && extraLifeSlotState)
+			// cooldown running comes back as an available extra life; an ended cooldown only empties it.
+			if(CanAddExtraLife() && extraLifeSlotState && !timerState)
 			{
 				AddExtraLife();
 			}
@@ -171,9 +171,9 @@ namespace QUADETRA.Lives
 		{
 			float remainingSeconds = Convert.ToSingle(prefs.RemainingSeconds);
 
-			// Whole lives earned while away, e.g. 95 minutes away with a 30 minute interval gives
-			// 3.
-			int lifesToFill = (int)(secondsPassed / (targetTimeInterval * 60f));
+			// Whole intervals that passed after the saved time to the next life ran out, e.g. 95
+			// minutes away with 20 minutes to the next life and a 30 minute interval gives 2.
+			int lifesToFill = (int)((secondsPassed - remainingSeconds) / (targetTimeInterval * 60f));
             
 			//In case player have less lifes then max amount and time left for next life is more then passed time
 			if(lifesToFill > 0 && lifesToFill <= maxLivesAmount)
