@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 // Small helpers the scene builders use to lay out objects as the editor would: names, tags, parents,
@@ -37,11 +38,12 @@ public static class SceneKit
 		throw new ArgumentException(component.GetType().Name + " has no field " + field);
 	}
 
-	// A button whose onClick calls the target's public method, as wired in the editor.
-	public static Button Click(this GameObject go, Action action)
+	// A button whose onClick calls the target's public method, as wired in the editor: the listener is that method on
+	// that target, so in a copy of a prefab (Instantiate) it calls the copy's target.
+	public static Button Click(this GameObject go, UnityAction action)
 	{
 		Button button = go.GetComponent<Button>() ?? go.AddComponent<Button>();
-		button.onClick.AddListener(() => action());
+		button.onClick.AddListener(action);
 		return button;
 	}
 
@@ -70,12 +72,12 @@ public static class SceneKit
 	}
 
 	// A button with a blank image, wired to the given actions.
-	public static GameObject UIButton(string name, GameObject parent, params Action[] actions)
+	public static GameObject UIButton(string name, GameObject parent, params UnityAction[] actions)
 	{
 		GameObject go = UI(name, parent);
 		go.AddComponent<Image>();
 		go.AddComponent<Button>();
-		foreach (Action action in actions)
+		foreach (UnityAction action in actions)
 			go.Click(action);
 		return go;
 	}

@@ -3,7 +3,7 @@ using System;
 
 /// <summary>
 /// Cross-promotion provider: its poster object, when loaded, is shown as an interstitial until the
-/// ad screen closes it.
+/// poster's close button closes it.
 /// </summary>
 public class PosterLoader : PromotionProvider
 {
@@ -19,13 +19,12 @@ public class PosterLoader : PromotionProvider
 		{
 			adIsShowing = true;
 			poster.SetActive(true);
-			AdStandIns.AdStandIns.Show("cross promotion poster", HandledidCloseInterstitial);
 			if (InterstitialWillShowEvent != null)
 				InterstitialWillShowEvent();
 		}
 	}
 
-	void HandledidCloseInterstitial()
+	public void ClosePoster()
 	{
 		adIsShowing = false;
 		poster.SetActive(false);

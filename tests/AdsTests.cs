@@ -69,10 +69,12 @@ public class AdsTests : GameTest
 		Launch();
 		Launch();
 		Launch(6);
-		Assert.Contains("[ads] show cross promotion poster", Log);
 		Assert.True(Find<Image>("Poster").gameObject.activeSelf);
-		Do("ad close");
+		// The poster closes from its own close button, on the copy AdsManager made; the banner comes back.
+		int mark = Log.Length;
+		Do("click ClosePosterButton");
 		Assert.Null(GameObject.Find("Poster"));
+		Assert.Contains("InterstitialDidClose fired" + Environment.NewLine + "[error] ShowBanner fired" + Environment.NewLine + "[ads] inmobi banner load", Since(mark));
 	}
 
 	[Fact]

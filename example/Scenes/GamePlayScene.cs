@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using QUADETRA.Lives;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using static SceneKit;
 
@@ -36,7 +37,7 @@ public static class GamePlayScene
 		return go;
 	}
 
-	static GameObject Button(string name, GameObject parent, Action action, string tag = null)
+	static GameObject Button(string name, GameObject parent, UnityAction action, string tag = null)
 	{
 		GameObject go = Ui(name, parent, 300, 120, 0, 0, tag);
 		go.AddComponent<Image>();

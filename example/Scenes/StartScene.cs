@@ -23,6 +23,7 @@ public static class StartScene
 		poster.AddComponent<UnityEngine.UI.Image>();
 		poster.SetActive(false);
 		crossPromotion.AddComponent<PosterLoader>().poster = poster;
+		UIButton("ClosePosterButton", poster, crossPromotion.GetComponent<PosterLoader>().ClosePoster);
 		GameObject chartboost = Prefab("ChartboostManager");
 		GameObject chartboostSdk = Prefab("ChartboostSDK");
 		chartboostSdk.tag = "ChartboostSDK";
