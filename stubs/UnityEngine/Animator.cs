@@ -121,8 +121,7 @@ namespace UnityEngine
             {
                 if (e.trigger == trigger)
                 {
-                    bool unscaled = e.unscaled;
-                    events.Add(new Pending { animator = this, method = e.method, unscaled = unscaled, due = (unscaled ? Engine.unscaled : Engine.time) + e.delay / speed, repeat = e.loop ? e.delay / speed : 0 });
+                    events.Add(new Pending { animator = this, method = e.method, unscaled = e.unscaled, due = (e.unscaled ? Engine.unscaled : Engine.time) + e.delay / speed, repeat = e.loop ? e.delay / speed : 0 });
                 }
             }
         }

@@ -22,5 +22,6 @@ namespace UnityEngine.SceneManagement
             AsyncOperation op = new AsyncOperation();
             Engine.RequestLoad(sceneName, op);
             return op;
-        }    }
+        }
+    }
 }
