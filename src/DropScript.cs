@@ -131,7 +131,7 @@ public class DropScript : MonoBehaviour
 					Vector3 touchPosition = Camera.main.ScreenToWorldPoint(touch.position);
 					Vector2 touchPosition2 = new Vector2(touchPosition.x, touchPosition.y);
 					//Jei sutampa collideriai
-					if(this.myCollider2D == Physics2D.OverlapPoint(touchPosition2))
+					if(this.touchable && this.myCollider2D == Physics2D.OverlapPoint(touchPosition2))
 					{
 						// touchable is cleared in the same step so later touches in this loop or
 						// frame cannot score the drop twice.

@@ -76,18 +76,16 @@ using QUADETRA.QUADETRAExtendedPlayerPrefs;
 					int scoreForFirstRoulette = 700;
 					int scoreForOtherRoulette = 7000;
 				
-					// TryGetValue assigns its out argument even when the key is absent. The value
-					// left here is therefore whatever the lookup produced, not necessarily the
-					// default above.
-					gameParams.TryGetValue ("ScoreForDrop", out scoreForDrop);
-					gameParams.TryGetValue ("ScoreForWave", out scoreForWave);
-					gameParams.TryGetValue ("DropFallSpeed", out dropFallSpeed);
-					gameParams.TryGetValue ("DropBufferPercent", out dropBufferPercent);
-					gameParams.TryGetValue ("DropBufferBlockTimer", out dropBufferBlockTimer);
-					gameParams.TryGetValue ("WaterHeight", out waterHeight);
-					gameParams.TryGetValue ("NumberOfDropsForStreak", out numberOfDropsForStreak);
-					gameParams.TryGetValue ("ScoreForFirstRoulette", out scoreForFirstRoulette);
-					gameParams.TryGetValue ("ScoreForOtherRoulette", out scoreForOtherRoulette);
+					// A key missing from the table keeps its default above.
+					scoreForDrop = gameParams.GetValueOrDefault ("ScoreForDrop", scoreForDrop);
+					scoreForWave = gameParams.GetValueOrDefault ("ScoreForWave", scoreForWave);
+					dropFallSpeed = gameParams.GetValueOrDefault ("DropFallSpeed", dropFallSpeed);
+					dropBufferPercent = gameParams.GetValueOrDefault ("DropBufferPercent", dropBufferPercent);
+					dropBufferBlockTimer = gameParams.GetValueOrDefault ("DropBufferBlockTimer", dropBufferBlockTimer);
+					waterHeight = gameParams.GetValueOrDefault ("WaterHeight", waterHeight);
+					numberOfDropsForStreak = gameParams.GetValueOrDefault ("NumberOfDropsForStreak", numberOfDropsForStreak);
+					scoreForFirstRoulette = gameParams.GetValueOrDefault ("ScoreForFirstRoulette", scoreForFirstRoulette);
+					scoreForOtherRoulette = gameParams.GetValueOrDefault ("ScoreForOtherRoulette", scoreForOtherRoulette);
 
 					this.gameParams = new InGameParametes (scoreForWave, scoreForDrop, 
 						dropFallSpeed, dropBufferPercent, dropBufferBlockTimer, waterHeight, 

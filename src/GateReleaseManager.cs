@@ -130,13 +130,13 @@ public class GateReleaseManager {
 
 	/// <summary>
 	/// The gate counter is advanced before the lookup, so the first call after RefreshLocalData
-	/// returns the gate after gateToStartWith. The key "Gate_" + counter must exist, or the indexer
-	/// throws.
+	/// returns the gate after gateToStartWith, and past the last gate it stays on the last. The key
+	/// "Gate_" + counter must exist, or the indexer throws.
 	/// </summary>
 	public GateContainer GetNextGate() {
 		gateCounter++;
 		if (gateCounter > gateDictionary.Count) {
-			gateCounter = gateDictionary.Count - 1; 
+			gateCounter = gateDictionary.Count; 
 		}
 		return gateDictionary["Gate_" + gateCounter];
 	}

@@ -235,12 +235,13 @@ public class IceCubeScript : MonoBehaviour
 				if (touch.phase == TouchPhase.Began)
 				{
 					Vector3 position = Camera.main.ScreenToWorldPoint(touch.position);
-					touchPos = new Vector2(position.x, position.y);
-					if (myCollider2D == Physics2D.OverlapPoint(touchPos) && !touched)
+					Vector2 beganPos = new Vector2(position.x, position.y);
+					if (myCollider2D == Physics2D.OverlapPoint(beganPos) && !touched)
 					{
 						trackTouch = touch.fingerId;
+						touchPos = beganPos;
 					}
-					else
+					else if (trackTouch == touch.fingerId)
 					{
 						trackTouch = -1;
 					}

@@ -110,6 +110,11 @@ public class IndexScript : MonoBehaviour
 		{
 			oldWaterPosition = newWaterPosition;
 		}
+		else
+		{
+			// A move in progress goes on from where the object is now.
+			oldWaterPosition = transform.position;
+		}
 		newWaterPosition = new Vector3(newWaterPosition.x, newWaterPosition.y - height,newWaterPosition.z);
 		timeForLerp = 0;
 	}
@@ -121,6 +126,11 @@ public class IndexScript : MonoBehaviour
 		{
 			oldWaterPosition = newWaterPosition;
 		}
+		else
+		{
+			// A move in progress goes on from where the object is now.
+			oldWaterPosition = transform.position;
+		}
 		newWaterPosition = new Vector3(newWaterPosition.x, newWaterPosition.y - height,newWaterPosition.z);
 		timeForLerp = 0;
 	}
@@ -129,6 +139,11 @@ public class IndexScript : MonoBehaviour
 		if(timeForLerp>=1)
 		{
 			oldWaterPosition = newWaterPosition;
+		}
+		else
+		{
+			// A move in progress goes on from where the object is now.
+			oldWaterPosition = transform.position;
 		}
 		// The target is the given height plus objectHeight, not the height alone.
 		newWaterPosition = new Vector3(newWaterPosition.x, height+objectHeight,newWaterPosition.z);

@@ -14,9 +14,10 @@ public class LivesExample : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
-        // Only the max is written at start; the current-count text is written only when one of the
+        // Both texts are written at start; the current count is written again when one of the
         // three manager events fires.
         numOfLivesText.text = "# of Lives: " + currManager.GetMaxLivesAmount();
+        UpdateCurrentLivesCount();
     }
 	
 	/// <summary>

@@ -14,6 +14,9 @@ public class BuildTests : GameTest
 		{
 			Yosh.Instance.Connection.Execute("UPDATE GameParameters SET Value = ? WHERE Name = ?", "300", "WaterHeight");
 			Assert.Equal(300, new GameObject("Read").AddComponent<GamePlayData>().gameParams.waterHeight);
+			// A row missing from the table keeps that value's default.
+			Yosh.Instance.Connection.Execute("DELETE FROM GameParameters WHERE Name = ?", "DropFallSpeed");
+			Assert.Equal(300, new GameObject("Missing").AddComponent<GamePlayData>().gameParams.dropFallSpeed);
 
 			Yosh.Instance.Connection.Execute("UPDATE GameParameters SET Value = ? WHERE Name = ?", "lots", "ScoreForDrop");
 			GamePlayData fallback = new GameObject("Fallback").AddComponent<GamePlayData>();
@@ -25,6 +28,7 @@ public class BuildTests : GameTest
 		{
 			Yosh.Instance.Connection.Execute("UPDATE GameParameters SET Value = ? WHERE Name = ?", "274", "WaterHeight");
 			Yosh.Instance.Connection.Execute("UPDATE GameParameters SET Value = ? WHERE Name = ?", "3", "ScoreForDrop");
+			Yosh.Instance.Connection.Execute("INSERT OR IGNORE INTO GameParameters (Name, Value) VALUES (?, ?)", "DropFallSpeed", "300");
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using QUADETRA.Lives;
 using QUADETRA.QUADETRACockpit;
@@ -21,14 +22,14 @@ public class LivesTests : GameTest
 		ExtendedPlayerPrefs.SetInt("Main_MaxLivesAmount", 5);
 		ExtendedPlayerPrefs.SetBool("Main_FirstRun", true);
 		ExtendedPlayerPrefs.SetInt("Main_ExitLivesAmount", saved);
-		ExtendedPlayerPrefs.SetString("Main_ExitRemainingTime", secondsToNextLife.ToString());
+		ExtendedPlayerPrefs.SetString("Main_ExitRemainingTime", secondsToNextLife.ToString(CultureInfo.InvariantCulture));
 		Away(minutesAway);
 	}
 
 	// The exit time the last save wrote, set minutes into the past, as an absence leaves it; then the return.
 	void Away(double minutes)
 	{
-		ExtendedPlayerPrefs.SetString("Main_ExitDateTime", DateTime.UtcNow.AddMinutes(-minutes).ToString());
+		ExtendedPlayerPrefs.SetString("Main_ExitDateTime", DateTime.UtcNow.AddMinutes(-minutes).ToString(CultureInfo.InvariantCulture));
 		Do("pause off", "run 0.1");
 	}
 
@@ -69,6 +70,9 @@ public class LivesTests : GameTest
 		Assert.Equal(4, lives.GetCurrentLives());
 		BackToMenu();
 		Assert.Matches("DisplayText: Next life in (30:00|29:5\\d)\n(.|\n)*lives: full full full full filling 0%\n", Screen());
+		// Asking for more lives than are held spends none.
+		Assert.False(lives.ConsumeLives(5));
+		Assert.Equal(4, lives.GetCurrentLives());
 		// A focus blip keeps the spent life.
 		Do("focus off", "focus on");
 		Assert.Equal(4, lives.GetCurrentLives());
@@ -107,6 +111,10 @@ public class LivesTests : GameTest
 	{
 		Return(0, 0, 1000);
 		StartToMenu();
+		// Hidden and shown again, the hearts still follow the manager.
+		LivesView view = Find<LivesView>("LivesView");
+		view.SetVisibility();
+		view.SetVisibility();
 		Do("click PlayButton", "run 1", "click WatchVideoButton", "run 1", "ad close", "run 0.1");
 		Assert.Matches("NoLivesTitle: Ready to go!\n(.|\n)*lives: filling \\d+% empty empty empty empty \\+extra\n", Screen());
 		Assert.Equal(1f, AudioListener.volume);
@@ -143,6 +151,22 @@ public class LivesTests : GameTest
 		Do("pause on");
 		Away(20);
 		Assert.Equal(3, lives.GetCurrentLives());
+		Assert.Matches("DisplayText: Next life in (25:00|24:5\\d)\n", Screen());
+
+		// Saved under one culture and read under another, the exit time and countdown read the same.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		try
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("en-US");
+			Do("pause on");
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			Do("pause off", "run 0.1");
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
+		Assert.DoesNotContain("Exception", Log);
 		Assert.Matches("DisplayText: Next life in (25:00|24:5\\d)\n", Screen());
 
 		Do("pause on");

@@ -124,8 +124,8 @@ public class PlayTests : GameTest
 			return gates.GetNextGate().dropMin;
 		}).ToArray();
 		Assert.Equal(new[] { 3, 3, 4 }, first);
-		// Gates 3..11 (the last: 10-14 drops of 7 colours), then the last two in turn, never a missing one.
-		Assert.Equal(new[] { 7, 0, 8, 9, 0, 10, 12, 0, 14, 0, 14, 0 }, Enumerable.Range(0, 12).Select(_ => gates.GetNextGate().dropMax));
+		// Gates 3..11 (the last: 10-14 drops of 7 colours), then the last one again, never a missing one.
+		Assert.Equal(new[] { 7, 0, 8, 9, 0, 10, 12, 0, 14, 14, 14, 14 }, Enumerable.Range(0, 12).Select(_ => gates.GetNextGate().dropMax));
 		Assert.Equal(7, gates.GetNextGate().Colors);
 
 		PositionGenerator positions = Find<PositionGenerator>("GamePlayScripts");

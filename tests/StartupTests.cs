@@ -160,6 +160,9 @@ public class StartupTests : GameTest
 	{
 		StartToMenu();
 		Assert.Contains("[android] android.util.Log.d(\"SodaDrops\", \"GameParameters parsing successful :)\")", Log);
+		// A message that is not a string is logged as its text.
+		QUADETRA.QUADETRALogger.Logger.e(404);
+		Assert.Contains("[android] android.util.Log.e(\"SodaDrops\", \"404\")", Log);
 	}
 
 	[Fact]

@@ -307,16 +307,16 @@ namespace QUADETRA.Lives
 		{
 			currLivesAmount -= amount;
 
-			// Asking for more than is held clears the lives to zero and still reports failure.
+			// Asking for more than is held keeps the lives and reports failure.
 			if(currLivesAmount < 0)
 			{
-				currLivesAmount = 0;
+				currLivesAmount += amount;
 				return false;
 			}
 
 			// Starts the timer only on the drop from full; further drops keep the running
 			// countdown.
-			if(currLivesAmount == maxLivesAmount - 1)
+			if(currLivesAmount + amount == maxLivesAmount)
 			{
 				StartTimerToNextLife();
 			}

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using QUADETRA.QUADETRAExtendedPlayerPrefs;
 
 namespace QUADETRA.Lives
@@ -59,13 +60,13 @@ namespace QUADETRA.Lives
 		{
 			get
 			{
-				// Kept as a string with the default DateTime format; with no stored value it
-				// parses the minimum date, so a huge offline gap is seen.
-				return DateTime.Parse(ExtendedPlayerPrefs.GetString(GetIdentifier() + EXIT_DATA_TIME, new DateTime().ToString()));
+				// Kept as a string in the invariant culture's DateTime format; with no stored value
+				// it parses the minimum date, so a huge offline gap is seen.
+				return DateTime.Parse(ExtendedPlayerPrefs.GetString(GetIdentifier() + EXIT_DATA_TIME, new DateTime().ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
 			}
 			set
 			{
-				ExtendedPlayerPrefs.SetString(GetIdentifier() + EXIT_DATA_TIME, value.ToString());
+				ExtendedPlayerPrefs.SetString(GetIdentifier() + EXIT_DATA_TIME, value.ToString(CultureInfo.InvariantCulture));
 				ExtendedPlayerPrefs.Flush();
 			}
 		}
@@ -87,13 +88,13 @@ namespace QUADETRA.Lives
 		{
 			get
 			{
-				return double.Parse(ExtendedPlayerPrefs.GetString(GetIdentifier() + REMAINING_TIME, 0.0d.ToString()));
+				return double.Parse(ExtendedPlayerPrefs.GetString(GetIdentifier() + REMAINING_TIME, 0.0d.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
 			}
 			set
 			{
-				// Doubles are kept as strings to keep full precision; the text follows the current
-				// culture when written and read.
-				ExtendedPlayerPrefs.SetString(GetIdentifier() + REMAINING_TIME, value.ToString());
+				// Doubles are kept as strings to keep full precision, in the invariant culture
+				// whatever the device's culture when written and read.
+				ExtendedPlayerPrefs.SetString(GetIdentifier() + REMAINING_TIME, value.ToString(CultureInfo.InvariantCulture));
 				ExtendedPlayerPrefs.Flush();
 			}
 		}
@@ -141,11 +142,11 @@ namespace QUADETRA.Lives
 		{
 			get
 			{
-				return double.Parse(ExtendedPlayerPrefs.GetString(GetIdentifier() + EXTRA_LIFE_REMAINING, 0.0d.ToString()));
+				return double.Parse(ExtendedPlayerPrefs.GetString(GetIdentifier() + EXTRA_LIFE_REMAINING, 0.0d.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
 			}
 			set
 			{
-				ExtendedPlayerPrefs.SetString(GetIdentifier() + EXTRA_LIFE_REMAINING, value.ToString());
+				ExtendedPlayerPrefs.SetString(GetIdentifier() + EXTRA_LIFE_REMAINING, value.ToString(CultureInfo.InvariantCulture));
 				ExtendedPlayerPrefs.Flush();
 			}
 		}

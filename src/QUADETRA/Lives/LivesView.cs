@@ -48,6 +48,16 @@ namespace QUADETRA.Lives
 			SubscribeEvents();
 		}
 
+		void OnEnable()
+		{
+			// Shown again after OnDisable: listen again and catch up on what changed meanwhile.
+			if(init && !subscribed)
+			{
+				SubscribeEvents();
+				SetLives();
+			}
+		}
+
 		void OnDisable()
 		{
 			UnsubscribeEvents();

@@ -19,8 +19,8 @@ namespace QUADETRA.QUADETRALogger
 		{
 			using (AndroidJavaClass Log = new AndroidJavaClass("android.util.Log"))
 			{
-				// The message is cast to string, so only string messages can be passed.
-				Log.CallStatic<int>("v", UnityAndroidTag, (string)msg);
+				// Any message is passed as its text, e.g. a number or an exception.
+				Log.CallStatic<int>("v", UnityAndroidTag, System.Convert.ToString(msg));
 			}
 		}
 
@@ -28,7 +28,7 @@ namespace QUADETRA.QUADETRALogger
 		{
 			using (AndroidJavaClass Log = new AndroidJavaClass("android.util.Log"))
 			{
-				Log.CallStatic<int>("d", UnityAndroidTag, (string)msg);
+				Log.CallStatic<int>("d", UnityAndroidTag, System.Convert.ToString(msg));
 			}
 		}
 
@@ -36,7 +36,7 @@ namespace QUADETRA.QUADETRALogger
 		{
 			using (AndroidJavaClass Log = new AndroidJavaClass("android.util.Log"))
 			{
-				Log.CallStatic<int>("i", UnityAndroidTag, (string)msg);
+				Log.CallStatic<int>("i", UnityAndroidTag, System.Convert.ToString(msg));
 			}
 		}
 
@@ -44,7 +44,7 @@ namespace QUADETRA.QUADETRALogger
 		{
 			using (AndroidJavaClass Log = new AndroidJavaClass("android.util.Log"))
 			{
-				Log.CallStatic<int>("w", UnityAndroidTag, (string)msg);
+				Log.CallStatic<int>("w", UnityAndroidTag, System.Convert.ToString(msg));
 			}
 		}
 
@@ -52,7 +52,7 @@ namespace QUADETRA.QUADETRALogger
 		{
 			using (AndroidJavaClass Log = new AndroidJavaClass("android.util.Log"))
 			{
-				Log.CallStatic<int>("e", UnityAndroidTag, (string)msg);
+				Log.CallStatic<int>("e", UnityAndroidTag, System.Convert.ToString(msg));
 			}
 		}
 	}
