@@ -14,7 +14,7 @@ public class IceCubeScript : MonoBehaviour
 	Collider2D myCollider2D;
 	Vector2 touchPos;
 	Vector3 winSize;
-	public UnityEngine.Color materialColor;
+	public Color materialColor;
 	Color highlightedColor;
 	bool paused = false;
 	bool needToHide = true;
@@ -23,7 +23,7 @@ public class IceCubeScript : MonoBehaviour
 	/// <summary>
 	/// fingerId of the touch that began on this block, or -1 when no finger is tracked.
 	/// </summary>
-	int trackTouch = -1;
+	int trackedFingerId = -1;
 
 	public enum Direction
 	{
@@ -128,8 +128,7 @@ public class IceCubeScript : MonoBehaviour
 		{
 			renderer.sortingOrder+=1;
 		}
-		Canvas canvas = transform.FindChild("LabelCanvas").GetComponent<Canvas>();
-		canvas.sortingOrder += 1;
+		transform.FindChild("LabelCanvas").GetComponent<Canvas>().sortingOrder += 1;
 
 		layersMovedUp++;
 	}
@@ -139,8 +138,7 @@ public class IceCubeScript : MonoBehaviour
 		{
 			renderer.sortingOrder-=layersMovedUp;
 		}
-		Canvas canvas = transform.FindChild("LabelCanvas").GetComponent<Canvas>();
-		canvas.sortingOrder -= layersMovedUp;
+		transform.FindChild("LabelCanvas").GetComponent<Canvas>().sortingOrder -= layersMovedUp;
 
 		layersMovedUp = 0;
 	}
@@ -150,8 +148,7 @@ public class IceCubeScript : MonoBehaviour
 		{
 			renderer.sortingOrder+=toMoveUp;
 		}
-		Canvas canvas = transform.FindChild("LabelCanvas").GetComponent<Canvas>();
-		canvas.sortingOrder += toMoveUp;
+		transform.FindChild("LabelCanvas").GetComponent<Canvas>().sortingOrder += toMoveUp;
 
 		layersMovedUp+=toMoveUp;
 	}
@@ -238,16 +235,16 @@ public class IceCubeScript : MonoBehaviour
 					Vector2 beganPos = new Vector2(position.x, position.y);
 					if (myCollider2D == Physics2D.OverlapPoint(beganPos) && !touched)
 					{
-						trackTouch = touch.fingerId;
+						trackedFingerId = touch.fingerId;
 						touchPos = beganPos;
 					}
-					else if (trackTouch == touch.fingerId)
+					else if (trackedFingerId == touch.fingerId)
 					{
-						trackTouch = -1;
+						trackedFingerId = -1;
 					}
 				}
 
-				if (touch.phase == TouchPhase.Moved && trackTouch == touch.fingerId)
+				if (touch.phase == TouchPhase.Moved && trackedFingerId == touch.fingerId)
 				{
 					Vector3 position = Camera.main.ScreenToWorldPoint(touch.position);
 

@@ -181,7 +181,7 @@ public class IndexScript : MonoBehaviour
 	{
 		Destroy (gameObject);
 	}
-	public UnityEngine.Color GetColor()
+	public Color GetColor()
 	{
 		if(objectType==WaterType.IceCube)
 			return GetComponent<IceCubeScript>().materialColor;

@@ -13,8 +13,7 @@ public class StaticWaveScript : MonoBehaviour {
 	public int scoreForWave = 50;
 	
 	private void Awake (){
-		GamePlayData.InGameParametes parameters = GameObject.FindGameObjectWithTag("GameScripts").GetComponent<GamePlayData>().gameParams;
-		scoreForWave = parameters.scoreForWave;
+		scoreForWave = GameObject.FindGameObjectWithTag("GameScripts").GetComponent<GamePlayData>().gameParams.scoreForWave;
 	}
 	
 	public void SetColor (Color color, Color highlight){
@@ -78,8 +77,8 @@ public class StaticWaveScript : MonoBehaviour {
 	private void GetScoreForWave(){
 		GameObject.FindGameObjectWithTag("GamePlayUI").GetComponent<GamePlayScript>().SetScore(scoreForWave,1);
 		
-		GameObject flo = Instantiate (floater, transform.position, Quaternion.Euler (Vector3.zero)) as GameObject;
-		flo.GetComponent<FloaterScript>().SetFloaterScore(scoreForWave);
+		GameObject floaterInstance = Instantiate (floater, transform.position, Quaternion.Euler (Vector3.zero));
+		floaterInstance.GetComponent<FloaterScript>().SetFloaterScore(scoreForWave);
 	}
 
 	/// <summary>

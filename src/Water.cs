@@ -136,9 +136,9 @@ public class  Water: MonoBehaviour
 
 			Vector3 spawnPos = new Vector3 (xcolission, ypositions [index] - 5f + transform.position.y, 1000f);
 
-			GameObject prefab = Instantiate(splash, spawnPos, splash.transform.rotation) as GameObject;
+			GameObject splashInstance = Instantiate(splash, spawnPos, splash.transform.rotation);
 
-			Destroy (prefab , lifetime);
+			Destroy (splashInstance , lifetime);
  
         }
     }
@@ -168,7 +168,7 @@ public class  Water: MonoBehaviour
 	
 
 	
-	public void DropCollected(GameObject Hit)
+	public void DropCollected(GameObject drop)
     {
         ToggleWaterVisibility(true);
 		
@@ -180,11 +180,11 @@ public class  Water: MonoBehaviour
 		// A drop of a different colour ends a running streak. The wave covers the finished
 		// streak's height, and the counter becomes 1 because this drop starts the new streak. The
 		// water still rises one step below.
-		if (Hit.GetComponent<Renderer>().material.color != water.color && dropStreakCounter != 0)		//ako nije u nizu tocno iratia drop, pa je dropStreakCounter != 0
+		if (drop.GetComponent<Renderer>().material.color != water.color && dropStreakCounter != 0)		//ako nije u nizu tocno iratia drop, pa je dropStreakCounter != 0
         {
 			dropFellDifferentColor.Play();
 
-            GetComponent<WaterManager>().DrawWave(new Vector3(0 , newWaterPosition.y - winSize.y , -1), water.color, new Vector2(2f * winSize.x, (waterHeight / numberOfDropsForStreak) * dropStreakCounter),true);
+            GetComponent<WaterManager>().DrawWave(new Vector3(0 , newWaterPosition.y - winSize.y , -1), water.color, new Vector2(2f * winSize.x, waterStep * dropStreakCounter),true);
 			dropStreakCounter = 1;
         }
         else
@@ -215,7 +215,7 @@ public class  Water: MonoBehaviour
 		
         // The colour is updated only after the comparison above, so water.color holds the previous
         // drop's colour during that check.
-        UpdateWaterMaterial(Hit.GetComponent<Renderer>().material.color);
+        UpdateWaterMaterial(drop.GetComponent<Renderer>().material.color);
 
         oldWaterPosition = newWaterPosition;
         newWaterPosition = new Vector3(
@@ -296,7 +296,7 @@ public class  Water: MonoBehaviour
 
         //SPAWN FLOATER
 
-		GameObject floaterInstance = (GameObject)Instantiate(floater, transform.position, Quaternion.Euler (Vector3.zero));
+		GameObject floaterInstance = Instantiate(floater, transform.position, Quaternion.Euler (Vector3.zero));
 
 		floaterInstance.GetComponent<FloaterScript> ().SetFloaterScore (scoreForWave);
 	}
@@ -436,7 +436,7 @@ public class  Water: MonoBehaviour
 			meshes[i].uv = uvs;
 			meshes[i].triangles = tris;
 
-            meshobjects[i] = Instantiate(watermesh, Vector3.zero, Quaternion.identity) as GameObject;
+            meshobjects[i] = Instantiate(watermesh, Vector3.zero, Quaternion.identity);
 			meshobjects[i].GetComponent<MeshFilter>().mesh = meshes[i];
 			meshobjects[i].transform.parent = transform;
 			

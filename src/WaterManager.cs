@@ -35,7 +35,7 @@ public class WaterManager : MonoBehaviour
 
 	private int[] colombiaColorIndexes={4,1,2,2};/**< Color indexes needed for the can 'Colombia' Poured from bottom to top */
 
-	private int[] ukrainColorIdexes={2,2,1,1};/**< Color indexes needed for the can 'Ukraine' Poured from bottom to top */
+	private int[] ukraineColorIndexes={2,2,1,1};/**< Color indexes needed for the can 'Ukraine' Poured from bottom to top */
 
 	private string[] colorStringArray={"orange", "blue", "yellow", "purple", "red", "white", "green"}; /**<String to access color combos from DataManager */
 	public float highlightTime = 0.1f; /** Amount of time to highlight the layer when roulette is spinning, and it's waiting for user to stop the roulette. */
@@ -165,7 +165,7 @@ public class WaterManager : MonoBehaviour
 		// The sign alternates on each wave, so neighboring layers are drawn flipped and stay
 		// distinct from each other.
 		waveScale *= -1;
-		GameObject newWater = (GameObject)(Instantiate (staticWave, position, new Quaternion()));
+		GameObject newWater = Instantiate (staticWave, position, new Quaternion());
 		newWater.GetComponent<StaticWaveScript> ().SetSize (size.x, size.y, waveScale);
 		newWater.GetComponent<StaticWaveScript> ().SetColor (color,GetHighlightedColor(color));
 		newWater.GetComponent<IndexScript> ().objectHeight = size.y;
@@ -401,7 +401,7 @@ public class WaterManager : MonoBehaviour
 
 		MoveUpObjects ();
 
-		GameObject newIceCube = (GameObject)(Instantiate (iceCube, position, new Quaternion()));
+		GameObject newIceCube = Instantiate (iceCube, position, new Quaternion());
 		newIceCube.GetComponent<IceCubeScript> ().SetSize (size.x, size.y);
 		newIceCube.GetComponent<IceCubeScript> ().SetColor (color,GetHighlightedColor(color));
 		newIceCube.GetComponent<IndexScript> ().objectHeight = size.y;
@@ -469,14 +469,14 @@ public class WaterManager : MonoBehaviour
 		int counter = 0;
 		while(waterObjects.Count>0 && index < waterObjects.Count){
 			
-			if(waterObjects[index].GetComponent<IndexScript>().objectType==IndexScript.WaterType.IceCube && waterObjects[index].GetComponent<IndexScript>().GetColor ()==colors[ukrainColorIdexes[counter]]){
+			if(waterObjects[index].GetComponent<IndexScript>().objectType==IndexScript.WaterType.IceCube && waterObjects[index].GetComponent<IndexScript>().GetColor ()==colors[ukraineColorIndexes[counter]]){
 				
 				counter++;
 			}else{
 				index-=counter;
 				counter=0;
 			}
-			if(counter >= ukrainColorIdexes.Length){
+			if(counter >= ukraineColorIndexes.Length){
 				counter=0;
 				return true;
 			}
@@ -544,11 +544,10 @@ public class WaterManager : MonoBehaviour
 		foreach(GameObject wave in staticWaves){
 			wave.GetComponent<StaticWaveScript>().MoveUpLayer();
 		}
-		staticWaves = null;
-		staticWaves = GameObject.FindGameObjectsWithTag ("IceCube");
-		foreach (GameObject staticIce in staticWaves) {
+		GameObject[] iceCubes = GameObject.FindGameObjectsWithTag ("IceCube");
+		foreach (GameObject cube in iceCubes) {
 
-						staticIce.GetComponent<IceCubeScript>().MoveUpLayer();
+						cube.GetComponent<IceCubeScript>().MoveUpLayer();
 		}
 
 
