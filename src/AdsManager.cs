@@ -21,17 +21,17 @@ public class AdsManager : MonoBehaviour
 	[System.Serializable]
 	public struct InterstitialProviders{
 		public PromotionProvider managerObject;
-		public AdsManager.Providers nameEnum;
+		public Providers nameEnum;
 	}
 
 	public InterstitialProviders[] interProviders;
-	private Dictionary<AdsManager.Providers, PromotionProvider> providers;
+	private Dictionary<Providers, PromotionProvider> providers;
 	public BannerManager banner;
 
 	private bool applicationPaused;
 	private bool onAppPausedFinished = true;
 
-	Dictionary<int, AdsManager.Providers> priority;
+	Dictionary<int, Providers> priority;
 	Dictionary<POPs, int> intervals;
 
 	public int intervalPopA = 2;
@@ -105,8 +105,8 @@ public class AdsManager : MonoBehaviour
 	/// </summary>
 	private void CreateProviderDictionary()
 	{
-		providers = new Dictionary<AdsManager.Providers, PromotionProvider>();
-		foreach (AdsManager.InterstitialProviders t in this.interProviders)
+		providers = new Dictionary<Providers, PromotionProvider>();
+		foreach (InterstitialProviders t in interProviders)
 		{
 			providers.Add(t.nameEnum, t.managerObject);
 		}
@@ -124,22 +124,22 @@ public class AdsManager : MonoBehaviour
 		if (!AdsFree())
 		{
 			CreateProviderDictionary();
-			Dictionary<AdsManager.Providers, PromotionProvider> dictionary = new Dictionary<AdsManager.Providers, PromotionProvider>();
-			foreach (AdsManager.Providers current in providers.Keys)
+			Dictionary<Providers, PromotionProvider> clones = new Dictionary<Providers, PromotionProvider>();
+			foreach (Providers providerName in providers.Keys)
 			{
-				PromotionProvider promotionProvider;
-				if (providers.TryGetValue(current, out promotionProvider))
+				PromotionProvider prefab;
+				if (providers.TryGetValue(providerName, out prefab))
 				{
 					// The prefab is replaced by a persistent clone so provider state survives
 					// scene loads; the clone keeps the prefab name because some SDK listeners
 					// address objects by name.
-					PromotionProvider promotionProvider2 = Instantiate(promotionProvider);
-					promotionProvider2.name = promotionProvider.name;
-					DontDestroyOnLoad(promotionProvider2);
-					dictionary.Add(current, promotionProvider2);
+					PromotionProvider clone = Instantiate(prefab);
+					clone.name = prefab.name;
+					DontDestroyOnLoad(clone);
+					clones.Add(providerName, clone);
 				}
 			}
-			providers = dictionary;
+			providers = clones;
 			// The banner stays the prefab reference when HideBanner is 1; ShowBanner also checks
 			// that flag, so the prefab is never asked to show.
 			if (SecurePlayerPrefs.GetInt("HideBanner", 0, "SECURE_PREFS_KEY") == 0)
@@ -170,19 +170,19 @@ public class AdsManager : MonoBehaviour
 		_columns.Add("Priority");
 		SQLFormater _sqlFormater = new SQLFormater("InterstitialPriority");
 		_sqlFormater._columnHeaders = _columns;
-		DataTable _prio = DAL.Select(_sqlFormater);
+		DataTable priorityTable = DAL.Select(_sqlFormater);
 
-		int prio;
+		int priorityNumber;
 		bool error = false;
 
 		priority = new Dictionary<int, Providers>();
-		foreach (DataRow _row in _prio.Rows)
+		foreach (DataRow _row in priorityTable.Rows)
 		{			
 			if (_row["Provider"].ToString().Equals("InMobi"))
 			{
-				if (Int32.TryParse(_row["Priority"].ToString(), out prio))
+				if (Int32.TryParse(_row["Priority"].ToString(), out priorityNumber))
 				{
-					priority.Add(prio, Providers.InMobi);
+					priority.Add(priorityNumber, Providers.InMobi);
 				}
 				else
 				{
@@ -192,9 +192,9 @@ public class AdsManager : MonoBehaviour
 			}			
 			else if (_row["Provider"].ToString().Equals("Chartboost"))
 			{
-				if (Int32.TryParse(_row["Priority"].ToString(), out prio))
+				if (Int32.TryParse(_row["Priority"].ToString(), out priorityNumber))
 				{
-					priority.Add(prio, Providers.Chartboost);
+					priority.Add(priorityNumber, Providers.Chartboost);
 				}
 				else
 				{
@@ -204,9 +204,9 @@ public class AdsManager : MonoBehaviour
 			}
 			else if (_row["Provider"].ToString().Equals("AppLovin"))
 			{
-				if (Int32.TryParse(_row["Priority"].ToString(), out prio))
+				if (Int32.TryParse(_row["Priority"].ToString(), out priorityNumber))
 				{
-					priority.Add(prio, Providers.Applovin);
+					priority.Add(priorityNumber, Providers.Applovin);
 				}
 				else
 				{
@@ -216,9 +216,9 @@ public class AdsManager : MonoBehaviour
 			}
 			else if (_row["Provider"].ToString().Equals("CrossPromotion"))
 			{
-				if (Int32.TryParse(_row["Priority"].ToString(), out prio))
+				if (Int32.TryParse(_row["Priority"].ToString(), out priorityNumber))
 				{
-					priority.Add(prio, Providers.CrossPromotion);
+					priority.Add(priorityNumber, Providers.CrossPromotion);
 				}
 				else
 				{
@@ -368,13 +368,13 @@ public class AdsManager : MonoBehaviour
 				popCount = 0;
 
 				PromotionProvider promotionProvider;
-				if (providers.TryGetValue(AdsManager.Providers.CrossPromotion, out promotionProvider))
+				if (providers.TryGetValue(Providers.CrossPromotion, out promotionProvider))
 				{
 
 					if (promotionProvider != null && promotionProvider.hasInterstitial())
 					{
 						SecurePlayerPrefs.SetInt("OutFromAppForActions", 1, "SECURE_PREFS_KEY");
-						HideBannerForAdd();
+						HideBannerForAd();
 						promotionProvider.showInterstitial();						
 					}
 					else
@@ -400,24 +400,24 @@ public class AdsManager : MonoBehaviour
 	{						
 		for (int i = 1; i <= providers.Count; i++)
 		{
-			Providers str;
+			Providers providerName;
 			
 			PromotionProvider promotionProvider;
-			if (priority.TryGetValue(i, out str) && providers.TryGetValue(str, out promotionProvider))
+			if (priority.TryGetValue(i, out providerName) && providers.TryGetValue(providerName, out promotionProvider))
 			{
 				if (promotionProvider != null && promotionProvider.hasInterstitial())
 				{					
 					// Set before showing so the resume caused by the ad itself is not counted as a
 					// return from the background.
 					SecurePlayerPrefs.SetInt("OutFromAppForActions", 1, "SECURE_PREFS_KEY");
-					if (str != Providers.InMobi) {
+					if (providerName != Providers.InMobi) {
 						onAppPausedFinished = true;
 					}
 					else
 					{
 						onAppPausedFinished = false;
 					}
-					HideBannerForAdd();
+					HideBannerForAd();
 					promotionProvider.showInterstitial();
 					break;
 				}
@@ -443,7 +443,7 @@ public class AdsManager : MonoBehaviour
 			banner.hideBanner();
 	}
 
-	private void HideBannerForAdd()
+	private void HideBannerForAd()
 	{
 		if (banner != null)
 			banner.hideBanner();

@@ -33,16 +33,16 @@ public class BannerManager : MonoBehaviour
 		// clones are renamed to the prefab names so this lookup finds them.
 		if (GameObject.Find("MmediaAdAgent") == null)
 		{
-			GameObject gameObject = Instantiate(MillenialAgentObject);
-			gameObject.name = MillenialAgentObject.name;
-			DontDestroyOnLoad(gameObject);
+			GameObject agent = Instantiate(MillenialAgentObject);
+			agent.name = MillenialAgentObject.name;
+			DontDestroyOnLoad(agent);
 		}
 		
 		if (GameObject.Find("MmediaAdListener") == null)
 		{
-			GameObject gameObject2 = Instantiate(MillenialListenerObject);
-			gameObject2.name = MillenialListenerObject.name;
-			DontDestroyOnLoad(gameObject2);
+			GameObject listener = Instantiate(MillenialListenerObject);
+			listener.name = MillenialListenerObject.name;
+			DontDestroyOnLoad(listener);
 		}
 
 		InMobiAndroidManager.onBannerInteractionEvent += InMobiBannerClicked;
@@ -68,18 +68,18 @@ public class BannerManager : MonoBehaviour
 		_columns.Add("Priority");
 		SQLFormater _sqlFormater = new SQLFormater("BannerPriority");
 		_sqlFormater._columnHeaders = _columns;
-		DataTable _prio = DAL.Select(_sqlFormater);
+		DataTable priorityTable = DAL.Select(_sqlFormater);
 
-		int prio;
+		int priority;
 		bool error = false;
 
-		foreach (DataRow _row in _prio.Rows)
+		foreach (DataRow _row in priorityTable.Rows)
 		{			
 			if (_row["Provider"].ToString().Equals("InMobi"))
 			{
-				if (Int32.TryParse(_row["Priority"].ToString(), out prio))
+				if (Int32.TryParse(_row["Priority"].ToString(), out priority))
 				{
-					if (prio == 1)
+					if (priority == 1)
 					{
 						inMobiFirst = true;
 					}
@@ -92,9 +92,9 @@ public class BannerManager : MonoBehaviour
 			}			
 			else if (_row["Provider"].ToString().Equals("MillenialMedia"))
 			{
-				if (Int32.TryParse(_row["Priority"].ToString(), out prio))
+				if (Int32.TryParse(_row["Priority"].ToString(), out priority))
 				{
-					if (prio == 1)
+					if (priority == 1)
 					{
 						inMobiFirst = false;
 					}
@@ -135,7 +135,7 @@ public class BannerManager : MonoBehaviour
 
 	#region event handlers
 	
-	void InMobiBannerClicked(Dictionary<string,object> manager)
+	void InMobiBannerClicked(Dictionary<string,object> parameters)
 	{
 	}
 	

@@ -33,7 +33,7 @@ public class ChartboostManager : PromotionProvider
 	/// <summary>
 	/// A click leaves the app, so the flag makes the next resume skip its ad.
 	/// </summary>
-	void HandledidClickInterstitial (CBLocation obj)
+	void HandledidClickInterstitial (CBLocation location)
 	{
 		SecurePlayerPrefs.SetInt ("OutFromAppForActions", 1, "SECURE_PREFS_KEY");
 	}
@@ -46,7 +46,7 @@ public class ChartboostManager : PromotionProvider
 		Chartboost.didClickInterstitial -= HandledidClickInterstitial;
 	}
 
-	void HandledidDisplayInterstitial (CBLocation obj)
+	void HandledidDisplayInterstitial (CBLocation location)
 	{
 		Debug.LogError ("ChartboostManager HandledidDisplayInterstitial");
 		adIsShowing = true;
@@ -54,12 +54,12 @@ public class ChartboostManager : PromotionProvider
 			InterstitialWillShowEvent();
 	}
 
-	void HandledidFailToLoadInterstitial (CBLocation arg1, CBImpressionError arg2)
+	void HandledidFailToLoadInterstitial (CBLocation location, CBImpressionError error)
 	{
 		Debug.LogError ("ChartboostManager HandledidFailToLoadInterstitial");
 	}
 
-	void HandledidCloseInterstitial (CBLocation obj)
+	void HandledidCloseInterstitial (CBLocation location)
 	{
 		Debug.LogError ("ChartboostManager HandledidCloseInterstitial");
 		adIsShowing = false;

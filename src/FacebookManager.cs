@@ -121,7 +121,6 @@ public class FacebookManager : MonoBehaviour
 
 		private void PostFeed()
 		{
-				string pic = pictureUrl;
-				FB.Feed(toId:string.Empty, link:shareUrl, linkName:appName, linkCaption:caption, linkDescription:message, picture:pic);
+				FB.Feed(toId:string.Empty, link:shareUrl, linkName:appName, linkCaption:caption, linkDescription:message, picture:pictureUrl);
 		}
 }

@@ -24,9 +24,9 @@ public class GameServiceManager : MonoBehaviour
 
 	                            if(ExtendedPlayerPrefs.GetInt("HighScore", 0) > 0 && SecurePlayerPrefs.GetInt("FailedToPostHighScore", 1, "Selmeto") == 1)
 	                            {
-	                                Social.ReportScore(ExtendedPlayerPrefs.GetInt("HighScore", 0), googlePlayGamesLeaderBoardID, success2 =>
+	                                Social.ReportScore(ExtendedPlayerPrefs.GetInt("HighScore", 0), googlePlayGamesLeaderBoardID, reported =>
 	                                {
-                                        if (!success2)
+                                        if (!reported)
                                         {
                                             SecurePlayerPrefs.SetInt("FailedToPostHighScore", 1, "Selmeto");
                                         }
@@ -45,9 +45,9 @@ public class GameServiceManager : MonoBehaviour
 		{
 				if(score > 0)
 				{
-            		Social.ReportScore(score, googlePlayGamesLeaderBoardID, success2 =>
+            		Social.ReportScore(score, googlePlayGamesLeaderBoardID, reported =>
             		{
-                        if (!success2)
+                        if (!reported)
                         {
                             SecurePlayerPrefs.SetInt("FailedToPostHighScore", 1, "Selmeto");
                         }

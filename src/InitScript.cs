@@ -13,7 +13,7 @@ public class InitScript : MonoBehaviour {
 						GameObject persistObj = GameObject.Find (initO.name);
 
 						if (persistObj == null) {
-								GameObject obj = Instantiate (initO) as GameObject;
+								GameObject obj = Instantiate (initO);
 								obj.name = initO.name;
 								DontDestroyOnLoad (obj);
 						}

@@ -11,7 +11,7 @@ public class InternetChecker
 	public bool IsOnline()
 	{
 		try{
-			IPHostEntry ip = Dns.GetHostEntry("www.google.com");
+			Dns.GetHostEntry("www.google.com");
 			return true;
 		}
 		catch (Exception)

@@ -11,7 +11,7 @@ public class MmediaAdListener : MonoBehaviour {
 	void Awake()
 	{
 		// Initialize Mmedia singleton
-		Object.DontDestroyOnLoad(this);
+		DontDestroyOnLoad(this);
 		MmediaAd.Instance();
 	}
 	

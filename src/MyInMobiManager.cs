@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 using System;
 
 /// <summary>
@@ -18,7 +17,7 @@ public class MyInMobiManager : PromotionProvider
 	{
 		Debug.LogError("MyInMobiManager initialized");
 		// The SDK is initialised and a first load requested before handlers are attached.
-		InMobiAndroid.init(androidAppId, (Dictionary<string, string>)null);
+		InMobiAndroid.init(androidAppId, null);
 		InMobiAndroid.loadInterstitial(androidAppId);
 		InMobiAndroidManager.onShowInterstitialScreenEvent += HandledidDisplayInterstitial;
 		InMobiAndroidManager.onInterstitialFailedEvent += HandledidFailToLoadInterstitial;

@@ -34,10 +34,10 @@ public class RewardedVideoScript : MonoBehaviour
         AdsManagerEventHandler.RewardedVideoStartedEvent -= VideoStarted;
     }
 
-    public void ButtonClicked(string nlocation)
+    public void ButtonClicked(string newLocation)
     {
         // The location is stored but never passed on when the video is shown.
-        location = nlocation;
+        location = newLocation;
 
         if (adsManager.HasRewardedVideo())
         {
@@ -51,14 +51,14 @@ public class RewardedVideoScript : MonoBehaviour
         }
     }
 
-    private void VideoFinished(bool finished)
+    private void VideoFinished(bool rewarded)
     {
         // The volume saved by MuteScript is restored, with 1 as the default, so a muted player
         // stays muted after the video.
         AudioListener.volume = ExtendedPlayerPrefs.GetFloat("SoundOn", 1);
         if (RewardedVideoFinishedEvent != null)
         {
-            RewardedVideoFinishedEvent(finished);
+            RewardedVideoFinishedEvent(rewarded);
         }
     }
 

@@ -12,14 +12,14 @@ public class SodaProductUtils
     {
         string link = "http://invite.example/soda";
 
-        AndroidJavaClass intentObj = new AndroidJavaClass("android.content.Intent");
+        AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
         AndroidJavaObject intent = new AndroidJavaObject("android.content.Intent");
-        intent.Call<AndroidJavaObject>("setAction", intentObj.GetStatic<string>("ACTION_SEND"));
+        intent.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SEND"));
         intent.Call<AndroidJavaObject>("setType", "text/plain");
         // The link goes on its own line after the invite text.
-        intent.Call<AndroidJavaObject>("putExtra", intentObj.GetStatic<string>("EXTRA_TEXT"), (inviteText + "\n" + link));
-        AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
+        intent.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), (inviteText + "\n" + link));
+        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
         currentActivity.Call("startActivity", intent);
     }
 }
