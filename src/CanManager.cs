@@ -503,7 +503,7 @@ public class CanManager : MonoBehaviour {
 		{
 			userData[key] = 1;
 			userData[key + "new"] = 1;
-			RecieveCan();
+			ReceiveCan();
 		}
 	}
 
@@ -584,15 +584,14 @@ public class CanManager : MonoBehaviour {
 	/// Saves immediately so an award survives a crash; needs an object tagged "NewCanCanvas" or the
 	/// GetComponent call throws.
 	/// </summary>
-	void RecieveCan()
+	void ReceiveCan()
 	{
 		userData[NEW_CAN_AVAILABLE] = 1;
 		// CheckKingOfPop may call CheckCan and re-enter here once; KING_OF_POP is already 1 on the
 		// second pass, so recursion stops.
 		CheckKingOfPop();
 		SaveUserData(); 
-		GameObject eventObject = GameObject.FindGameObjectWithTag("NewCanCanvas");
-		eventObject.GetComponent<NewCanScript>().AddAnimationToConter();
+		GameObject.FindGameObjectWithTag("NewCanCanvas").GetComponent<NewCanScript>().AddAnimationToConter();
 	}
 
 	public bool isNewCanAvailable()

@@ -75,9 +75,9 @@ public class DropManager : MonoBehaviour {
 	public void ClearDrops()
 	{
 		GameObject[] drops = GameObject.FindGameObjectsWithTag("DropPrefab");
-		foreach(GameObject drop in drops)
+		foreach(GameObject existingDrop in drops)
 		{
-			Destroy(drop);
+			Destroy(existingDrop);
 		}
 
 		CancelInvoke("DropTheDrops");
@@ -88,9 +88,9 @@ public class DropManager : MonoBehaviour {
 	public void ClearDropsForGameOver()
 	{
 		GameObject[] drops = GameObject.FindGameObjectsWithTag("DropPrefab");
-		foreach(GameObject drop in drops)
+		foreach(GameObject existingDrop in drops)
 		{
-			Destroy(drop);
+			Destroy(existingDrop);
 		}
 		
 		CancelInvoke("DropTheDrops");
@@ -138,28 +138,28 @@ public class DropManager : MonoBehaviour {
 			GateReleaseManager.ComboLineContainer line;
 			if(currentCombo.TryGetValue(dropCounter.ToString(), out line))
 			{
-				DropData tData;
+				DropData nextDrop;
 				// Colour 8 means random among the colours allowed by the current combo level.
 				if(line.dropColor == 8)
 				{
-					tData.color = dropColors[UnityEngine.Random.Range(0,int.Parse(GateReleaseManager.GetInstance().GetCurrentComboLevel(true)))];
+					nextDrop.color = dropColors[UnityEngine.Random.Range(0,int.Parse(GateReleaseManager.GetInstance().GetCurrentComboLevel(true)))];
 				}
 				else
 				{
-					tData.color = dropColors[line.dropColor - 1];
+					nextDrop.color = dropColors[line.dropColor - 1];
 				}
-				tData.xPosition = dropPositions[line.dropLocation - 1];
-				tData.timeToNext = line.ttn;
+				nextDrop.xPosition = dropPositions[line.dropLocation - 1];
+				nextDrop.timeToNext = line.ttn;
 
 				//paskutinio nukritusio laso ttn = 2
 				if(dropCounter == dropsForGate)
 				{
 					// Two seconds of gap after the last drop of a combo before the next
 					// repetition.
-					tData.timeToNext = 2;
+					nextDrop.timeToNext = 2;
 				}
 
-				return tData;
+				return nextDrop;
 			}
 
 			return ErrorDrop("ComboLine");
@@ -203,7 +203,7 @@ public class DropManager : MonoBehaviour {
 
 			if(comboCounter > 0) //Jei combo
 			{
-				DropData tData;
+				DropData nextDrop;
 
 				// Finished one pass of the combo; pick another random combo for the next
 				// repetition.
@@ -226,14 +226,14 @@ public class DropManager : MonoBehaviour {
 				{
 					if(line.dropColor == 8)
 					{
-						tData.color = dropColors[UnityEngine.Random.Range(0,gateData.Colors)];
+						nextDrop.color = dropColors[UnityEngine.Random.Range(0,gateData.Colors)];
 					}
 					else
 					{
-						tData.color = dropColors[line.dropColor - 1];
+						nextDrop.color = dropColors[line.dropColor - 1];
 					}
-					tData.xPosition = dropPositions[line.dropLocation - 1];
-					tData.timeToNext = line.ttn;
+					nextDrop.xPosition = dropPositions[line.dropLocation - 1];
+					nextDrop.timeToNext = line.ttn;
 
 					// The repetition counter decreases on the last drop of a pass, so the gate
 					// ends after gateData.Combo passes.
@@ -241,7 +241,7 @@ public class DropManager : MonoBehaviour {
 					{
 						this.comboCounter--;
 					}
-					return tData;
+					return nextDrop;
 				}
 				else
 				{
@@ -250,11 +250,11 @@ public class DropManager : MonoBehaviour {
 			}
 			else //If nera combo
 			{
-				DropData tData;
-				tData.color = dropColors[UnityEngine.Random.Range(0, gateData.Colors)]; //Sumaisom spalvas
-				tData.xPosition = GetComponent<PositionGenerator>().GetSpawnPoint();
-				tData.timeToNext = UnityEngine.Random.Range(gateData.releaseMin, gateData.releaseMax); //Laukiam releaseMin ir releaseMax sekundziu
-				return tData;
+				DropData nextDrop;
+				nextDrop.color = dropColors[UnityEngine.Random.Range(0, gateData.Colors)]; //Sumaisom spalvas
+				nextDrop.xPosition = GetComponent<PositionGenerator>().GetSpawnPoint();
+				nextDrop.timeToNext = UnityEngine.Random.Range(gateData.releaseMin, gateData.releaseMax); //Laukiam releaseMin ir releaseMax sekundziu
+				return nextDrop;
 			}
 		}
 		catch
@@ -285,8 +285,7 @@ public class DropManager : MonoBehaviour {
 		if(this.testMode)
 		{
 			data = GetDataForDropTestMode();
-			GameObject eventObject = GameObject.FindGameObjectWithTag("GamePlayUI");
-			eventObject.GetComponent<GamePlayScript>().UpdateTestLabels((repeatAllCombos || comboToRepeat != 0));
+			GameObject.FindGameObjectWithTag("GamePlayUI").GetComponent<GamePlayScript>().UpdateTestLabels((repeatAllCombos || comboToRepeat != 0));
 		}
 		else
 		{
@@ -297,7 +296,7 @@ public class DropManager : MonoBehaviour {
 		if(data.color != Color.black)
 		{
 			//instatiinam nauja lasa
-			GameObject newDrop = (GameObject)Instantiate(drop, new Vector3(data.xPosition, this.dropSpawnY, 0), Quaternion.Euler(Vector3.zero));
+			GameObject newDrop = Instantiate(drop, new Vector3(data.xPosition, this.dropSpawnY, 0), Quaternion.Euler(Vector3.zero));
 		
 			//nudazom tinkama spalva
 			newDrop.GetComponent<Renderer>().material.color = data.color;

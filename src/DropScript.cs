@@ -100,10 +100,9 @@ public class DropScript : MonoBehaviour
 
 	private void GetScoreForDrop()
 	{
-		GameObject eventObject = GameObject.FindGameObjectWithTag("GamePlayUI");
-		eventObject.GetComponent<GamePlayScript>().SetScore(this.scoreForDrop, 1);
+		GameObject.FindGameObjectWithTag("GamePlayUI").GetComponent<GamePlayScript>().SetScore(this.scoreForDrop, 1);
 
-		GameObject newFloater = (GameObject)Instantiate(this.floater, this.transform.position, Quaternion.Euler(Vector3.zero));
+		GameObject newFloater = Instantiate(this.floater, this.transform.position, Quaternion.Euler(Vector3.zero));
 		newFloater.GetComponent<FloaterScript>().SetFloaterScore(this.scoreForDrop);
 
 		this.tap.Play();
@@ -129,17 +128,16 @@ public class DropScript : MonoBehaviour
 				{
 					//Pagaunam collider su tapinimo vieta
 					Vector3 touchPosition = Camera.main.ScreenToWorldPoint(touch.position);
-					Vector2 touchPosition2 = new Vector2(touchPosition.x, touchPosition.y);
+					Vector2 touchPoint = new Vector2(touchPosition.x, touchPosition.y);
 					//Jei sutampa collideriai
-					if(this.touchable && this.myCollider2D == Physics2D.OverlapPoint(touchPosition2))
+					if(this.touchable && this.myCollider2D == Physics2D.OverlapPoint(touchPoint))
 					{
 						// touchable is cleared in the same step so later touches in this loop or
 						// frame cannot score the drop twice.
 						this.dropFell = true;
 						this.GetScoreForDrop();
 						this.touchable = false;
-						GameObject eventObject = GameObject.FindGameObjectWithTag("GamePlayScripts");
-						eventObject.GetComponent<TrailScript>().ChangeTrailColors(this.GetComponent<Renderer>().material.color, touch.fingerId);
+						GameObject.FindGameObjectWithTag("GamePlayScripts").GetComponent<TrailScript>().ChangeTrailColors(this.GetComponent<Renderer>().material.color, touch.fingerId);
 						this.GetComponent<ParticleSystem>().startColor = this.GetComponent<Renderer>().material.color;
 						this.GetComponent<Renderer>().enabled = false;
 						this.transform.GetChild(0).gameObject.SetActive(false);

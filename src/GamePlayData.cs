@@ -25,16 +25,16 @@ using QUADETRA.QUADETRAExtendedPlayerPrefs;
 	public struct InGameParametes{
 		public int scoreForWave, scoreForDrop, dropFallSpeed, dropBufferPercent, dropBufferBlockTimer, waterHeight, numOfDropsForStreak, scoreForFirstRoulette, scoreForOtherRoulette;
 
-		public InGameParametes(int sfw, int sfd, int dfs, int dbp, int dbbt, int wh, int nodfs, int sffr, int sfor) {
-			this.scoreForWave = sfw;
-			this.scoreForDrop = sfd;
-			this.dropFallSpeed = dfs;
-			this.dropBufferPercent = dbp;
-			this.dropBufferBlockTimer = dbbt;
-			this.waterHeight = wh;
-			this.numOfDropsForStreak = nodfs;
-			this.scoreForFirstRoulette = sffr;
-			this.scoreForOtherRoulette = sfor;
+		public InGameParametes(int scoreForWave, int scoreForDrop, int dropFallSpeed, int dropBufferPercent, int dropBufferBlockTimer, int waterHeight, int numOfDropsForStreak, int scoreForFirstRoulette, int scoreForOtherRoulette) {
+			this.scoreForWave = scoreForWave;
+			this.scoreForDrop = scoreForDrop;
+			this.dropFallSpeed = dropFallSpeed;
+			this.dropBufferPercent = dropBufferPercent;
+			this.dropBufferBlockTimer = dropBufferBlockTimer;
+			this.waterHeight = waterHeight;
+			this.numOfDropsForStreak = numOfDropsForStreak;
+			this.scoreForFirstRoulette = scoreForFirstRoulette;
+			this.scoreForOtherRoulette = scoreForOtherRoulette;
 		}
 	}
 	
@@ -62,9 +62,8 @@ using QUADETRA.QUADETRAExtendedPlayerPrefs;
 	/// </summary>
 	private void UpdateGameParams() {
 		try {
-			Dictionary<string, int> gameParams = new Dictionary<string, int> ();
-			gameParams = GateReleaseManager.GetInstance ().GetGameParameters ();
-			if (gameParams != null) {
+			Dictionary<string, int> storedParams = GateReleaseManager.GetInstance ().GetGameParameters ();
+			if (storedParams != null) {
 					// Default Values
 					int scoreForWave = 100;
 					int scoreForDrop = 3;
@@ -77,15 +76,15 @@ using QUADETRA.QUADETRAExtendedPlayerPrefs;
 					int scoreForOtherRoulette = 7000;
 				
 					// A key missing from the table keeps its default above.
-					scoreForDrop = gameParams.GetValueOrDefault ("ScoreForDrop", scoreForDrop);
-					scoreForWave = gameParams.GetValueOrDefault ("ScoreForWave", scoreForWave);
-					dropFallSpeed = gameParams.GetValueOrDefault ("DropFallSpeed", dropFallSpeed);
-					dropBufferPercent = gameParams.GetValueOrDefault ("DropBufferPercent", dropBufferPercent);
-					dropBufferBlockTimer = gameParams.GetValueOrDefault ("DropBufferBlockTimer", dropBufferBlockTimer);
-					waterHeight = gameParams.GetValueOrDefault ("WaterHeight", waterHeight);
-					numberOfDropsForStreak = gameParams.GetValueOrDefault ("NumberOfDropsForStreak", numberOfDropsForStreak);
-					scoreForFirstRoulette = gameParams.GetValueOrDefault ("ScoreForFirstRoulette", scoreForFirstRoulette);
-					scoreForOtherRoulette = gameParams.GetValueOrDefault ("ScoreForOtherRoulette", scoreForOtherRoulette);
+					scoreForDrop = storedParams.GetValueOrDefault (GateReleaseManager.GP_SCORE_FOR_DROP, scoreForDrop);
+					scoreForWave = storedParams.GetValueOrDefault (GateReleaseManager.GP_SCORE_FOR_WAVE, scoreForWave);
+					dropFallSpeed = storedParams.GetValueOrDefault (GateReleaseManager.GP_DROP_FALL_SPEED, dropFallSpeed);
+					dropBufferPercent = storedParams.GetValueOrDefault (GateReleaseManager.GP_DROP_BUFFER_PERCENT, dropBufferPercent);
+					dropBufferBlockTimer = storedParams.GetValueOrDefault (GateReleaseManager.GP_DROP_BUFFER_BLOCK_TIMER, dropBufferBlockTimer);
+					waterHeight = storedParams.GetValueOrDefault (GateReleaseManager.GP_WATER_HEIGHT, waterHeight);
+					numberOfDropsForStreak = storedParams.GetValueOrDefault (GateReleaseManager.GP_NUMBER_OF_DROPS_FOR_STREAK, numberOfDropsForStreak);
+					scoreForFirstRoulette = storedParams.GetValueOrDefault (GateReleaseManager.GP_SCORE_FOR_FIRST_ROULETTE, scoreForFirstRoulette);
+					scoreForOtherRoulette = storedParams.GetValueOrDefault (GateReleaseManager.GP_SCORE_FOR_OTHER_ROULETTE, scoreForOtherRoulette);
 
 					this.gameParams = new InGameParametes (scoreForWave, scoreForDrop, 
 						dropFallSpeed, dropBufferPercent, dropBufferBlockTimer, waterHeight, 

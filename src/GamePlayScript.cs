@@ -60,14 +60,14 @@ public class GamePlayScript : MonoBehaviour {
 
 		// GamePlayData.Awake must already have filled gameParams, otherwise these read zeros. The
 		// scene object tagged GameScripts must carry both GamePlayData and CanManager.
-		GamePlayData.InGameParametes igp = GameObject.FindGameObjectWithTag ("GameScripts").GetComponent<GamePlayData>().gameParams;
+		GamePlayData.InGameParametes inGameParams = GameObject.FindGameObjectWithTag ("GameScripts").GetComponent<GamePlayData>().gameParams;
 		canManager = GameObject.FindGameObjectWithTag ("GameScripts").GetComponent<CanManager>();
 		canManager.GameStartReset();
 		
 		// scoreForWave, not scoreForDrop, is the base points for one swipe.
-		scoreForSwipe = igp.scoreForWave;
-		firstRouletteScore = igp.scoreForFirstRoulette;
-		otherRouletteScore = igp.scoreForOtherRoulette;
+		scoreForSwipe = inGameParams.scoreForWave;
+		firstRouletteScore = inGameParams.scoreForFirstRoulette;
+		otherRouletteScore = inGameParams.scoreForOtherRoulette;
 		rouletteBar = GameObject.FindGameObjectWithTag("RouletteBar");
 	}
 
@@ -282,8 +282,8 @@ public class GamePlayScript : MonoBehaviour {
 	
 	private void GetScoreForWave(int floaterScore, Vector3 floaterPosition) {
 		SetScore(floaterScore);
-		GameObject badgeText = (GameObject) Instantiate(floater, floaterPosition, Quaternion.Euler (Vector3.zero));
-		badgeText.GetComponent<FloaterScript>().SetFloaterScore(floaterScore);
+		GameObject newFloater = Instantiate(floater, floaterPosition, Quaternion.Euler (Vector3.zero));
+		newFloater.GetComponent<FloaterScript>().SetFloaterScore(floaterScore);
 	}
 	
 	public void MultiplierAnimationFinish() 
@@ -392,12 +392,12 @@ public class GamePlayScript : MonoBehaviour {
 				gotFirstRoulette = true;
 				AddRoulette();
 				rouletteScoreCounter -= firstRouletteScore;
-				float percent = ((float)rouletteScoreCounter / (float)otherRouletteScore);
+				float percent = ((float)rouletteScoreCounter / otherRouletteScore);
 				rouletteBar.transform.localScale = new Vector3(percent, 1, 1);
 			} 
 			else 
 			{
-				float percent = ((float)rouletteScoreCounter / (float)firstRouletteScore);
+				float percent = ((float)rouletteScoreCounter / firstRouletteScore);
 				rouletteBar.transform.localScale = new Vector3(percent, 1, 1);
 			}
 		} 
@@ -411,7 +411,7 @@ public class GamePlayScript : MonoBehaviour {
 				rouletteScoreCounter -= otherRouletteScore;
 			}
 				
-			float percent = ((float)rouletteScoreCounter / (float)otherRouletteScore);
+			float percent = ((float)rouletteScoreCounter / otherRouletteScore);
 			rouletteBar.transform.localScale = new Vector3(percent, 1, 1);
 		}
 			

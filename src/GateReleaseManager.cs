@@ -110,7 +110,7 @@ public class GateReleaseManager {
 		public int level;
 	}
 
-	private static object alock = new Object();
+	private static object instanceLock = new Object();
 
 	/// <summary>
 	/// Double-checked locking ensures only one instance is built, even if two threads call this at
@@ -118,7 +118,7 @@ public class GateReleaseManager {
 	/// </summary>
 	public static GateReleaseManager GetInstance() {
 		if (instance == null) {
-			lock(alock) {
+			lock(instanceLock) {
 				if (instance == null) {
 					instance = new GateReleaseManager();
 				}	
@@ -150,13 +150,13 @@ public class GateReleaseManager {
 	/// unchanged.
 	/// </summary>
 	public Dictionary<string, ComboLineContainer> GetComboByID(int ID) {	
-		ComboContainer temp;
+		ComboContainer entry;
 		
-		if (comboDictionary.TryGetValue(ID.ToString(), out temp)) {
+		if (comboDictionary.TryGetValue(ID.ToString(), out entry)) {
 			//Cache combo level
-			currentLevel = temp.level.ToString();
+			currentLevel = entry.level.ToString();
 			currentCombo = ID.ToString();
-			return temp.combo;
+			return entry.combo;
 		} else
 			return null;
 	}
@@ -199,10 +199,10 @@ public class GateReleaseManager {
 				var value = item.Value;
 
 				var keyname = item.Name;
-				int theValue = 0;
-				if (value != null && keyname != null && !keyname.ToString().Equals(string.Empty) &&
-				    int.TryParse(value.ToString(), out theValue )) {
-					results.Add(keyname.ToString(), theValue);
+				int parsedValue = 0;
+				if (value != null && keyname != null && !keyname.Equals(string.Empty) &&
+				    int.TryParse(value, out parsedValue )) {
+					results.Add(keyname, parsedValue);
 				} else {
 					QUADETRA.QUADETRALogger.Logger.e ("Failed parsing game params: empty field.");
 					return null;
@@ -256,8 +256,7 @@ public class GateReleaseManager {
 		
 		if (!comboTest) {
 			if (gateDictionary["Gate_" + gateCounter].Combo <= 0) {
-				GateContainer temp = gateDictionary["Gate_" + gateCounter];
-				return temp.Colors.ToString();
+				return gateDictionary["Gate_" + gateCounter].Colors.ToString();
 			}
 		}
 		
@@ -268,9 +267,9 @@ public class GateReleaseManager {
 	/// The first two launches outside test mode start at gate 0, and later launches start at 1.
 	/// Test mode keeps whatever gateToStartWith already holds.
 	/// </summary>
-	public bool RefreshLocalData(bool isTesMode) {
+	public bool RefreshLocalData(bool isTestMode) {
 		//in case of test mode, disable the sequentialGates to have the releaseManager.Gate as meant in the sheet
-		if (!isTesMode) {
+		if (!isTestMode) {
 			//Sequential Gates should be weighted to give some free kids
 			//When the game is launched first, sequentialGates is 0 and the users gets 2 free gates running in sequence
 			//After that it will be 1.
@@ -311,7 +310,7 @@ public class GateReleaseManager {
 		
 		foreach (var item in gateTable) {
 
-			GateContainer tempGC = new GateContainer (0, 0, 0f, 0f, 0, 0);
+			GateContainer gate = new GateContainer (0, 0, 0f, 0f, 0, 0);
 
 			string gateID;
 			if (item.Gate != null) {
@@ -322,42 +321,42 @@ public class GateReleaseManager {
 			}
 			
 			if (item.DropMin != null && !item.DropMin.Equals(string.Empty)) {
-				tempGC.dropMin = int.Parse (item.DropMin);
+				gate.dropMin = int.Parse (item.DropMin);
 			} else {
-				tempGC.dropMin = 0;
+				gate.dropMin = 0;
 			}
 				
 			if (item.DropMax != null && !item.DropMax.Equals(string.Empty)) {
-				tempGC.dropMax = int.Parse (item.DropMax);
+				gate.dropMax = int.Parse (item.DropMax);
 			} else { 
-				tempGC.dropMax = 0;
+				gate.dropMax = 0;
 			}
 			
 			if (item.ReleaseMin != null && !item.ReleaseMin.Equals(string.Empty)) {
-				tempGC.releaseMin = float.Parse (item.ReleaseMin);
+				gate.releaseMin = float.Parse (item.ReleaseMin);
 			} else { 
-				tempGC.releaseMin = 0.0f;
+				gate.releaseMin = 0.0f;
 			}
 			
 			if (item.ReleaseMax != null && !item.ReleaseMax.Equals(string.Empty)) {
-				tempGC.releaseMax = float.Parse (item.ReleaseMax);
+				gate.releaseMax = float.Parse (item.ReleaseMax);
 			} else {
-				tempGC.releaseMax = 0.0f;
+				gate.releaseMax = 0.0f;
 			}
 			
 			if (item.Colors != null && !item.Colors.Equals(string.Empty)) {
-				tempGC.Colors = int.Parse (item.Colors);
+				gate.Colors = int.Parse (item.Colors);
 			} else { 
-				tempGC.Colors = 0;
+				gate.Colors = 0;
 			}	
 			
 			if (item.Combo != null && !item.Combo.Equals(string.Empty)) {
-				tempGC.Combo = int.Parse (item.Combo);
+				gate.Combo = int.Parse (item.Combo);
 			} else { 
-				tempGC.Combo = 0;
+				gate.Combo = 0;
 			}
 
-			gateDictionary["Gate_" + gateID] = tempGC;
+			gateDictionary["Gate_" + gateID] = gate;
 		}
 
 		QUADETRA.QUADETRALogger.Logger.d("ReleaseManager parsing successful :)");
@@ -375,23 +374,23 @@ public class GateReleaseManager {
 		
 		foreach (var item in comboTable) {
 
-			string ID;
+			string comboId;
 			if (item.ComboID != null) {
-				ID = item.ComboID;
+				comboId = item.ComboID;
 			} else {
 				QUADETRA.QUADETRALogger.Logger.e ("Unable to parse ComboID.");
 				return false;
 			}
 			
-			ComboContainer tempCC;
+			ComboContainer comboEntry;
 			// ComboContainer is a struct, so the updated copy must be written back to the
 			// dictionary at the end of each row.
-			if (!comboDictionary.TryGetValue(ID, out tempCC)) {
-				tempCC.combo = new Dictionary<string, ComboLineContainer>();
+			if (!comboDictionary.TryGetValue(comboId, out comboEntry)) {
+				comboEntry.combo = new Dictionary<string, ComboLineContainer>();
 				
 				//Cache combo level
 				if (item.ComboLevel != null) {
-					tempCC.level = int.Parse (item.ComboLevel);
+					comboEntry.level = int.Parse (item.ComboLevel);
 				} else { 
 					QUADETRA.QUADETRALogger.Logger.e ("Unable to parse ComboLevel.");
 					return false;
@@ -406,19 +405,19 @@ public class GateReleaseManager {
 				return false;
 			}
 			
-			ComboLineContainer tempCLC = new ComboLineContainer(0, 0, 0);
+			ComboLineContainer line = new ComboLineContainer(0, 0, 0);
 			
 			try {
-				tempCLC.dropColor = int.Parse (item.DropColor);
-				tempCLC.dropLocation = int.Parse (item.DropLocation);
-				tempCLC.ttn = float.Parse (item.TTN);
+				line.dropColor = int.Parse (item.DropColor);
+				line.dropLocation = int.Parse (item.DropLocation);
+				line.ttn = float.Parse (item.TTN);
 			} catch {
 				QUADETRA.QUADETRALogger.Logger.e ("Unable to parse Combos.");
 				return false;
 			}
 			
-			tempCC.combo[index] = tempCLC;
-			comboDictionary[ID] = tempCC;
+			comboEntry.combo[index] = line;
+			comboDictionary[comboId] = comboEntry;
 		}
 		QUADETRA.QUADETRALogger.Logger.d("Combo parsing successful :)");
 		return true;

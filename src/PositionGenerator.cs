@@ -68,12 +68,12 @@ public class PositionGenerator : MonoBehaviour {
 		// blockTimer further calls. With 5 and 2, a pick at 40 blocks 35–45 twice.
 		for(int counter=0;counter<blockList.Count;counter++)
 		{
-			SpawnPoint temp = blockList[counter];
-			temp.blockCounter++;
-			if(temp.blockCounter<=blockTimer)
+			SpawnPoint blocked = blockList[counter];
+			blocked.blockCounter++;
+			if(blocked.blockCounter<=blockTimer)
 			{
-				newBlockList.Add(temp);
-				for(int counterValidPoints = temp.pointIndex-bufferPrecent;counterValidPoints<=temp.pointIndex+bufferPrecent;counterValidPoints++)
+				newBlockList.Add(blocked);
+				for(int counterValidPoints = blocked.pointIndex-bufferPrecent;counterValidPoints<=blocked.pointIndex+bufferPrecent;counterValidPoints++)
 				{
 					int indexToRemove = validChoices.IndexOf(counterValidPoints);
 					if(indexToRemove!=-1)
@@ -86,11 +86,11 @@ public class PositionGenerator : MonoBehaviour {
 		if(validChoices.Count>0)
 		{
 			int randomIndex = Random.Range(0,validChoices.Count);
-			SpawnPoint temp = new SpawnPoint ();
-			temp.blockCounter = 0;
-			temp.pointIndex = validChoices[randomIndex];
-			blockList.Add(temp);
-			return spawnPositions[temp.pointIndex];
+			SpawnPoint pick = new SpawnPoint ();
+			pick.blockCounter = 0;
+			pick.pointIndex = validChoices[randomIndex];
+			blockList.Add(pick);
+			return spawnPositions[pick.pointIndex];
 		}
 		// Returned when every slot is blocked. Callers must check for it.
 		return 99999;

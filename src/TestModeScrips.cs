@@ -27,10 +27,10 @@ public class TestModeScrips : MonoBehaviour {
 			if (comboToPlay.Equals(string.Empty) || comboToPlay.Equals("0")){
 				GameObject.FindGameObjectWithTag("GameScripts").GetComponent<GamePlayData>().comboToRepeat = 0;
 			}else{
-				int comboInt;
-				if (int.TryParse(comboToPlay, out comboInt)) {
-					if (comboInt > 0 && comboInt <= GateReleaseManager.GetInstance().GetComboCount()){
-						GameObject.FindGameObjectWithTag("GameScripts").GetComponent<GamePlayData>().comboToRepeat = comboInt;
+				int comboId;
+				if (int.TryParse(comboToPlay, out comboId)) {
+					if (comboId > 0 && comboId <= GateReleaseManager.GetInstance().GetComboCount()){
+						GameObject.FindGameObjectWithTag("GameScripts").GetComponent<GamePlayData>().comboToRepeat = comboId;
 					}else{
 						GameObject.FindGameObjectWithTag("GameScripts").GetComponent<GamePlayData>().comboToRepeat = 0;
 					}
