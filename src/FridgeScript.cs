@@ -97,7 +97,7 @@ public class FridgeScript : MonoBehaviour
     public void CanExitButtonPressed()
     {
         canvasStartPosition = canvasEndPosition;
-        canvasEndPosition = new Vector3(0, 0, 0);
+        canvasEndPosition = Vector3.zero;
         lerpTime = 0;
     }
 
@@ -122,74 +122,74 @@ public class FridgeScript : MonoBehaviour
             GetComponent<AudioSource>().Play();
             canPage.SetActive(true);
 
-            string score = string.Empty;
+            string progress = string.Empty;
             string description = canDescriptions[index];
 
             // Progress text shows the current value against the target, and shows the full target
             // once the can is unlocked, for example "3200/10000" before and "10000/10000" after.
             if(keyArray[index] == "flyHighTen")
             {
-                score = ExtendedPlayerPrefs.GetInt("HighScore", 0) + "/10000";
+                progress = ExtendedPlayerPrefs.GetInt("HighScore", 0) + "/10000";
                 if(canManager.IsCanAvailable("flyHighTen"))
                 {
-                    score = "10000/10000";
+                    progress = "10000/10000";
                 }
             }
             else if(keyArray[index] == "flyHighTwenty")
             {
-                score = ExtendedPlayerPrefs.GetInt("HighScore", 0) + "/50000";
+                progress = ExtendedPlayerPrefs.GetInt("HighScore", 0) + "/50000";
                 if(canManager.IsCanAvailable("flyHighTwenty"))
                 {
-                    score = "50000/50000";
+                    progress = "50000/50000";
                 }
             }
             else if(keyArray[index] == "flyHighThirty")
             {
-                score = ExtendedPlayerPrefs.GetInt("HighScore", 0) + "/100000";
+                progress = ExtendedPlayerPrefs.GetInt("HighScore", 0) + "/100000";
                 if(canManager.IsCanAvailable("flyHighThirty"))
                 {
-                    score = "100000/100000";
+                    progress = "100000/100000";
                 }
             }
             else if(keyArray[index] == "cBomb")
             {
-                score = canManager.GetValueForKey("orangeCounter") + "/1000";
+                progress = canManager.GetValueForKey("orangeCounter") + "/1000";
                 if(canManager.IsCanAvailable("cBomb"))
                 {
-                    score = "1000/1000";
+                    progress = "1000/1000";
                 }
             }
             else if(keyArray[index] == "redDragon")
             {
-                score = canManager.GetValueForKey("redCounter") + "/1000";
+                progress = canManager.GetValueForKey("redCounter") + "/1000";
                 if (canManager.IsCanAvailable("redDragon"))
                 {
-                    score = "1000/1000";
+                    progress = "1000/1000";
                 }
             }
             else if(keyArray[index] == "luckyJuice")
             {
-                score = canManager.GetValueForKey("greenCounter") + "/1000";
+                progress = canManager.GetValueForKey("greenCounter") + "/1000";
                 if (canManager.IsCanAvailable("luckyJuice"))
                 {
-                    score = "1000/1000";
+                    progress = "1000/1000";
                 }
             }
             else if(keyArray[index] == "iceMan")
             {
-                score = canManager.GetValueForKey("iceCounter") + "/1000";
+                progress = canManager.GetValueForKey("iceCounter") + "/1000";
                 if (canManager.IsCanAvailable("iceMan"))
                 {
-                    score = "1000/1000";
+                    progress = "1000/1000";
                 }
             }
             else if(keyArray[index] == "iceAge")
             {
                 // iceMan and iceAge share iceCounter but have different targets (1000 and 15000).
-                score = canManager.GetValueForKey("iceCounter") + "/15000";
+                progress = canManager.GetValueForKey("iceCounter") + "/15000";
                 if (canManager.IsCanAvailable("iceAge"))
                 {
-                    score = "15000/15000";
+                    progress = "15000/15000";
                 }
             }
             else if(keyArray[index] == "beProud")
@@ -202,14 +202,14 @@ public class FridgeScript : MonoBehaviour
             }
             else if(keyArray[index] == "jackpot")
             {
-                score = canManager.GetValueForKey("jackpotSum") + "/7";
+                progress = canManager.GetValueForKey("jackpotSum") + "/7";
                 if (canManager.IsCanAvailable("jackpot"))
                 {
-                    score = "7/7";
+                    progress = "7/7";
                 }
             }
 
-            canPage.GetComponent<CanPopupScript>().SetCanData(canNames[index], description, score, canArray[index].GetComponent<Image>().sprite);
+            canPage.GetComponent<CanPopupScript>().SetCanData(canNames[index], description, progress, canArray[index].GetComponent<Image>().sprite);
         }
     }
 

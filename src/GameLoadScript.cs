@@ -18,7 +18,7 @@ public class GameLoadScript : MonoBehaviour
         AudioListener.volume = ExtendedPlayerPrefs.GetFloat("SoundOn", AudioListener.volume);
         Cockpit.OnInitialized += Cockpit_OnInitialized;
         Cockpit.OnProgress += Cockpit_OnProgress;
-        Cockpit cockpit = Cockpit.Instance;
+        _ = Cockpit.Instance;
         // The bar starts at zero width and keeps its height.
         this.startSize = new Vector3(0, this.loadingBar.sizeDelta.y);
         this.endSize = new Vector3(0, this.loadingBar.sizeDelta.y);
@@ -46,15 +46,15 @@ public class GameLoadScript : MonoBehaviour
     {
     }
 
-    void Cockpit_OnProgress(int arg1, string arg2)
+    void Cockpit_OnProgress(int percent, string text)
     {
         this.lerpTime = 0;
         this.startSize = this.loadingBar.sizeDelta;
         // Progress is a percentage of the full bar width; for example, 40 gives 0.4 × 725 = 290.
-        this.endSize = new Vector3((((float)arg1) / 100) * GameLoadScript.LOADING_BAR_SIZE, this.loadingBar.sizeDelta.y);
+        this.endSize = new Vector3((((float)percent) / 100) * LOADING_BAR_SIZE, this.loadingBar.sizeDelta.y);
 
         // A second tip is shown once, when loading reaches halfway.
-        if(arg1 >= 50 && !this.secondMsgShown)
+        if(percent >= 50 && !this.secondMsgShown)
         {
             this.secondMsgShown = true;
             this.PlayTutMessage();

@@ -60,17 +60,17 @@ public class GameOverPopUpScript : MonoBehaviour
         this.livesManager.onExtraLifeAdded += LivesAdded;
     }
 
-    private void RewardedVideoFinished(bool obj)
+    private void RewardedVideoFinished(bool rewarded)
     {
         // Grants an extra life only if the video completed and the lives manager still allows
         // another one.
-        if (this.livesManager.CanAddExtraLife() && obj)
+        if (this.livesManager.CanAddExtraLife() && rewarded)
         {
             this.livesManager.AddExtraLife();
         }
     }
 
-    private void RewardedVideoStarted(bool obj)
+    private void RewardedVideoStarted(bool started)
     {
         this.WatchVideoButton.SetActive(false);
     }

@@ -42,19 +42,19 @@ public class LivesExample : MonoBehaviour {
     //To change max number of lives
     public void AddLives()
     {
-        int i = currManager.GetMaxLivesAmount();
-        currManager.SetMaxLives(i + 1);
-        numOfLivesText.text = "# of Lives: " + (i + 1);
+        int maxLives = currManager.GetMaxLivesAmount();
+        currManager.SetMaxLives(maxLives + 1);
+        numOfLivesText.text = "# of Lives: " + (maxLives + 1);
     }
 
     public void RemoveLives()
     {
-        int i = currManager.GetMaxLivesAmount();
+        int maxLives = currManager.GetMaxLivesAmount();
         // Keeps the max at one or more; this screen never lowers it to zero.
-        if (i == 1)
+        if (maxLives == 1)
             return;
-        currManager.SetMaxLives(i - 1);
-        numOfLivesText.text = "# of Lives: " + (i - 1);
+        currManager.SetMaxLives(maxLives - 1);
+        numOfLivesText.text = "# of Lives: " + (maxLives - 1);
     }
 
     //To get the current number of lives
@@ -79,8 +79,7 @@ public class LivesExample : MonoBehaviour {
     public void AddRewardedLife()
     {
         // AddExtraLife is called only when the manager reports an extra life can be added.
-        bool canUpdate = currManager.CanAddExtraLife();
-        if (!canUpdate)
+        if (!currManager.CanAddExtraLife())
             return;
         currManager.AddExtraLife();
     }

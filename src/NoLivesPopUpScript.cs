@@ -56,15 +56,15 @@ public class NoLivesPopUpScript : MonoBehaviour
         livesManager.onExtraLifeAdded += LivesAdded;
     }
 
-    void RewardedVideoFinished(bool obj)
+    void RewardedVideoFinished(bool rewarded)
     {
         // An extra life is granted only when the video reported a reward and the lives manager
         // still accepts one.
-        if(livesManager.CanAddExtraLife() && obj)
+        if(livesManager.CanAddExtraLife() && rewarded)
             livesManager.AddExtraLife();
     }
 
-    void RewardedVideoStarted(bool obj)
+    void RewardedVideoStarted(bool started)
     {
         // The video button is hidden as soon as a video starts, so a second video cannot be
         // started from the same popup.

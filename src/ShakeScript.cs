@@ -10,16 +10,16 @@ public class ShakeScript : MonoBehaviour
     public GameObject bubbles;
     [HideInInspector]
     public bool shaken;
-    private Vector3 accelerationDirection = new Vector3(0, 0, 0);
-    private Vector3 startAcceleration = new Vector3(0, 0, 0);
+    private Vector3 accelerationDirection = Vector3.zero;
+    private Vector3 startAcceleration = Vector3.zero;
     private bool accelerationEnabled = true;
 
     void Start()
     {
-        ResetStartAccelerarion();
+        ResetStartAcceleration();
     }
 
-    private void ResetStartAccelerarion()
+    private void ResetStartAcceleration()
     {
         startAcceleration = accelerationDirection;
     }
@@ -71,12 +71,12 @@ public class ShakeScript : MonoBehaviour
             // baseline resets after every check.
             if (accelerationDirection.y >= startAcceleration.y + 0.7 || accelerationDirection.y <= startAcceleration.y - 0.7)
             {
-                ResetStartAccelerarion();
+                ResetStartAcceleration();
                 DeviceShaken();
             }
             else if (accelerationDirection.y < (startAcceleration.y + 0.7) && accelerationDirection.y > (startAcceleration.y - 0.7))
             {
-                ResetStartAccelerarion();
+                ResetStartAcceleration();
                 NotShaken();
             }
         }

@@ -63,16 +63,16 @@ public class TutorialScript : MonoBehaviour {
                 // is clamped back into that range.
                 if (imageBlock.anchoredPosition.x <= 0)
                 {
-                    if (imageBlock.anchoredPosition.x >= -1.0f * movementMargin)
+                    if (imageBlock.anchoredPosition.x >= -movementMargin)
                     {
                         imageBlock.anchoredPosition = new Vector2(imageBlock.anchoredPosition.x - (xPosition - _xPosition), imageBlock.anchoredPosition.y);
                         if (imageBlock.anchoredPosition.x > 0f)
                         {
                             imageBlock.anchoredPosition = new Vector2(0f, imageBlock.anchoredPosition.y);
                         }
-                        else if (imageBlock.anchoredPosition.x < -1.0f * movementMargin)
+                        else if (imageBlock.anchoredPosition.x < -movementMargin)
                         {
-                            imageBlock.anchoredPosition = new Vector2(-1.0f * movementMargin, imageBlock.anchoredPosition.y);
+                            imageBlock.anchoredPosition = new Vector2(-movementMargin, imageBlock.anchoredPosition.y);
                         }
                     }
                 }
@@ -114,34 +114,34 @@ public class TutorialScript : MonoBehaviour {
 					if (moveBack){
 	                    // The thresholds are at a quarter and three quarters of the margin,
 	                    // halfway between neighbouring snap points.
-	                    if (lastAnchoredPosition.x > -(1f * movementMargin) / 4f){
+	                    if (lastAnchoredPosition.x > -movementMargin / 4f){
 	                        imageBlock.anchoredPosition = Vector2.Lerp(lastAnchoredPosition, new Vector2(0f, imageBlock.anchoredPosition.y), lerpTime);
 	                    }
 	                    else if (lastAnchoredPosition.x > -(3f * movementMargin) / 4f){
-	                        imageBlock.anchoredPosition = Vector2.Lerp(lastAnchoredPosition, new Vector2(-(1f * movementMargin) / 2f, imageBlock.anchoredPosition.y), lerpTime);
+	                        imageBlock.anchoredPosition = Vector2.Lerp(lastAnchoredPosition, new Vector2(-movementMargin / 2f, imageBlock.anchoredPosition.y), lerpTime);
 	                    } 
 	                    else {
-	                         imageBlock.anchoredPosition = Vector2.Lerp(lastAnchoredPosition, new Vector2(-1.0f * movementMargin, imageBlock.anchoredPosition.y), lerpTime);
+	                         imageBlock.anchoredPosition = Vector2.Lerp(lastAnchoredPosition, new Vector2(-movementMargin, imageBlock.anchoredPosition.y), lerpTime);
 	                    }
 					} 
                     else if (firstAnchoredPosition.x > lastAnchoredPosition.x){
-                        if (lastAnchoredPosition.x > -1.0f * movementMargin / 2)
+                        if (lastAnchoredPosition.x > -movementMargin / 2)
                         {
-                            imageBlock.anchoredPosition = Vector2.Lerp(lastAnchoredPosition, new Vector2(-1.0f * movementMargin / 2, imageBlock.anchoredPosition.y), lerpTime);
+                            imageBlock.anchoredPosition = Vector2.Lerp(lastAnchoredPosition, new Vector2(-movementMargin / 2, imageBlock.anchoredPosition.y), lerpTime);
                         }
                         else
                         {
-                            imageBlock.anchoredPosition = Vector2.Lerp(lastAnchoredPosition, new Vector2(-1.0f * movementMargin, imageBlock.anchoredPosition.y), lerpTime);
+                            imageBlock.anchoredPosition = Vector2.Lerp(lastAnchoredPosition, new Vector2(-movementMargin, imageBlock.anchoredPosition.y), lerpTime);
                         }
                     }
                     else if (firstAnchoredPosition.x < lastAnchoredPosition.x){
-                        if (lastAnchoredPosition.x > -1.0f * movementMargin / 2)
+                        if (lastAnchoredPosition.x > -movementMargin / 2)
                         {
                             imageBlock.anchoredPosition = Vector2.Lerp(lastAnchoredPosition, new Vector2(0f, imageBlock.anchoredPosition.y), lerpTime);
                         }
                         else
                         {
-                            imageBlock.anchoredPosition = Vector2.Lerp(lastAnchoredPosition, new Vector2(-1.0f * movementMargin / 2, imageBlock.anchoredPosition.y), lerpTime);
+                            imageBlock.anchoredPosition = Vector2.Lerp(lastAnchoredPosition, new Vector2(-movementMargin / 2, imageBlock.anchoredPosition.y), lerpTime);
                         }
                     }
                 }

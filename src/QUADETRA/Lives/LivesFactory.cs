@@ -21,7 +21,7 @@ namespace QUADETRA.Lives
             // Shader.Find returns null if the shader is not included in the build.
             clipAreaShader = Shader.Find("Sprites/ClipArea");
             // Only the access matters here; the returned value is not used.
-            LivesController temp = SingletonGO<LivesController>.Instance;
+            _ = LivesController.Instance;
             Create();
         }
 
@@ -33,7 +33,7 @@ namespace QUADETRA.Lives
                 return;
             }
 
-            livesSettings = SettingsObject<LivesSettings>.Instance;
+            livesSettings = LivesSettings.Instance;
             // Sized by numberOfManagers and indexed like managersInfo. Entries with an empty
             // identifier stay null, so Get must skip nulls.
             livesManagers = new LivesManager[livesSettings.numberOfManagers];

@@ -16,7 +16,7 @@ namespace QUADETRA.Lives
 
         private SpriteRenderer fullRenderer, emptyRenderer;
         
-        public void InitRenewableLife(LifeType lt, LivesView view, int layerIndex, int sortingOrder, string sortingLayerName)
+        public void InitRenewableLife(LifeType type, LivesView view, int layerIndex, int sortingOrder, string sortingLayerName)
         {
             GameObject fullLifeObject = new GameObject();
             GameObject emptyLifeObject = new GameObject();
@@ -47,7 +47,7 @@ namespace QUADETRA.Lives
             fullRenderer.sortingLayerName = sortingLayerName;
             emptyRenderer.sortingLayerName = sortingLayerName;
 
-            lifeType = lt;
+            lifeType = type;
 
             if(lifeType == LifeType.Normal)
                 fullRenderer.sprite = view.fullLifeSprite;
@@ -57,8 +57,7 @@ namespace QUADETRA.Lives
             
             // Each life gets its own material, so _Fill can differ per life. A shared material
             // would give every life the same fill.
-            Material mat = new Material(LivesFactory.GetShader());
-            fullRenderer.material = mat;
+            fullRenderer.material = new Material(LivesFactory.GetShader());
 
             SetLife(LifeStatus.Empty);
         }

@@ -69,17 +69,17 @@ namespace QUADETRA.Lives
 			public float fillLifePercentage;
 		}
 
-		public LivesManager(string identifier, int targetTimeInterval, int rewardedTimeInterval, int maxLivesAmount, int freeRefillsAmount, string nextLifeMessage, string defaultMessage)
+		public LivesManager(string identifier, int targetTimeInterval, int extraLifeTimeInterval, int maxLivesAmount, int freeRefillsAmount, string nextLifeMessage, string fullLivesMessage)
 		{
 			this.identifier = identifier;
             
 			this.targetTimeInterval = targetTimeInterval;
-			extraLifeTimeInterval = rewardedTimeInterval;
+			this.extraLifeTimeInterval = extraLifeTimeInterval;
 			this.maxLivesAmount = maxLivesAmount;
 			this.freeRefillsAmount = freeRefillsAmount;
 
 			this.nextLifeMessage = nextLifeMessage;
-			fullLivesMessage = defaultMessage;
+			this.fullLivesMessage = fullLivesMessage;
 
 			prefs = new LivesPrefs(identifier);
 
@@ -118,10 +118,10 @@ namespace QUADETRA.Lives
 				currLivesAmount = prefs.CurrLivesAmount;
 				
 				// Offline time in seconds, measured from the saved exit time to now.
-				float currTime = Convert.ToSingle((DateTime.UtcNow - prefs.ExitTime).TotalSeconds);
+				float secondsAway = Convert.ToSingle((DateTime.UtcNow - prefs.ExitTime).TotalSeconds);
 
-				CheckExtraLifeReturnState(currTime);
-                CheckLivesReturnState(currTime);
+				CheckExtraLifeReturnState(secondsAway);
+                CheckLivesReturnState(secondsAway);
 			}
 		}
 
@@ -223,22 +223,22 @@ namespace QUADETRA.Lives
 		/// <summary>
 		/// Sets maximum life amount
 		/// </summary>
-		public void SetMaxLives(int amountOfLife)
+		public void SetMaxLives(int newMaxLives)
 		{
-            if(amountOfLife < currLivesAmount)
+            if(newMaxLives < currLivesAmount)
             {
-                currLivesAmount = amountOfLife;
+                currLivesAmount = newMaxLives;
             }
 
             // Raising the cap while full starts regrowth at once, because TryConsumeLife only
             // starts the timer when lives drop to one below the maximum.
-            if(currLivesAmount == maxLivesAmount && amountOfLife > maxLivesAmount)
+            if(currLivesAmount == maxLivesAmount && newMaxLives > maxLivesAmount)
             {
                 isFilling = true;
                 StartTimerToNextLife();
             }
 
-            maxLivesAmount = amountOfLife;
+            maxLivesAmount = newMaxLives;
 
             prefs.MaxLivesAmount = maxLivesAmount;
 
@@ -363,11 +363,11 @@ namespace QUADETRA.Lives
 
         private void TimerToNextLife()
         {
-            float time = Convert.ToSingle((DateTime.UtcNow - startDateTimeToNextLife).TotalSeconds);
+            float secondsPassed = Convert.ToSingle((DateTime.UtcNow - startDateTimeToNextLife).TotalSeconds);
 
             // Checked every frame; currTargetTime can be a partial interval after a restore, and
             // later lives use the full interval.
-            if (time >= currTargetTime * 60)
+            if (secondsPassed >= currTargetTime * 60)
             {
                 currTargetTime = targetTimeInterval;
                 AddLives(1);
@@ -522,11 +522,10 @@ namespace QUADETRA.Lives
 			}
 
 			double secondsPassed = (DateTime.UtcNow - startDateTimeToNextRewardedAvailability).TotalSeconds;
-			// Despite the name, this holds the elapsed time, which is compared with the cooldown
-			// length.
-			float remainingSeconds = Convert.ToSingle(secondsPassed);
+			// The elapsed time is compared with the cooldown length.
+			float elapsedSeconds = Convert.ToSingle(secondsPassed);
 
-			if(remainingSeconds >= currExtraLifeTimeInterval * 60)
+			if(elapsedSeconds >= currExtraLifeTimeInterval * 60)
 			{
 				isExtraLifeTimerStarted = false;
 				isExtraLifeSlotOccupied = false;
@@ -587,7 +586,7 @@ namespace QUADETRA.Lives
 				float remainder = Convert.ToSingle(secondsLeft) / (targetTimeInterval * 60);
 				// The current partial interval counts for less than one life, e.g. 3 lives missing
 				// with half an interval left gives 2.5 intervals.
-				float lifesToFull = Convert.ToSingle(lifesLeftToFull) - (1.0f - remainder);
+				float lifesToFull = lifesLeftToFull - (1.0f - remainder);
 
 				float timeToFullLifes = lifesToFull * (targetTimeInterval * 60);
 

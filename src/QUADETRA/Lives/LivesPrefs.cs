@@ -12,7 +12,7 @@ namespace QUADETRA.Lives
 	{
 		private const string FIRST_RUN = "FirstRun";
 
-		private const string EXIT_DATA_TIME = "ExitDateTime";
+		private const string EXIT_DATE_TIME = "ExitDateTime";
 
 		private const string CUR_LIVES_AMOUNT = "ExitLivesAmount";
 
@@ -62,11 +62,11 @@ namespace QUADETRA.Lives
 			{
 				// Kept as a string in the invariant culture's DateTime format; with no stored value
 				// it parses the minimum date, so a huge offline gap is seen.
-				return DateTime.Parse(ExtendedPlayerPrefs.GetString(GetIdentifier() + EXIT_DATA_TIME, new DateTime().ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
+				return DateTime.Parse(ExtendedPlayerPrefs.GetString(GetIdentifier() + EXIT_DATE_TIME, new DateTime().ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
 			}
 			set
 			{
-				ExtendedPlayerPrefs.SetString(GetIdentifier() + EXIT_DATA_TIME, value.ToString(CultureInfo.InvariantCulture));
+				ExtendedPlayerPrefs.SetString(GetIdentifier() + EXIT_DATE_TIME, value.ToString(CultureInfo.InvariantCulture));
 				ExtendedPlayerPrefs.Flush();
 			}
 		}

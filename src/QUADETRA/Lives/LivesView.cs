@@ -99,14 +99,14 @@ namespace QUADETRA.Lives
 			float heartOffset = lifeContainerWidth / maxLives;
 
 			//Get starting point to spawn hearts
-			float startSpawnPoint = -(lifeContainerWidth / 2) + ((lifeContainerWidth / maxLives) * 0.5f);
+			float startSpawnPoint = -(lifeContainerWidth / 2) + (heartOffset * 0.5f);
 
 			// Builds one more heart than the maximum; the last one is the extra life heart, hidden
 			// at first.
 			for(int index = 0; index < maxLives + 1; index++)
 			{
 				GameObject go = new GameObject();
-				go.transform.localScale = new Vector3(1,1,1);
+				go.transform.localScale = Vector3.one;
 				go.AddComponent<RectTransform>();
 				go.AddComponent<LivesLife>();
 				go.layer = layerIndex;
@@ -148,7 +148,7 @@ namespace QUADETRA.Lives
 				float heartOffset = lifeContainerWidth / maxLives;
 
 				//Get start point to spawn hearts
-				float startSpawnPoint = -(lifeContainerWidth / 2) + ((lifeContainerWidth / maxLives) * 0.5f);
+				float startSpawnPoint = -(lifeContainerWidth / 2) + (heartOffset * 0.5f);
 
 				for(int index = 0; index < maxLives; index++)
 				{
@@ -172,7 +172,7 @@ namespace QUADETRA.Lives
 				float heartOffset = lifeContainerWidth / maxLives;
 
 				//Get start point to spawn hearts
-				float startSpawnPoint = -(lifeContainerWidth / 2) + ((lifeContainerWidth / maxLives) * 0.5f);
+				float startSpawnPoint = -(lifeContainerWidth / 2) + (heartOffset * 0.5f);
 
 				for(int index = 0; index < maxLives; index++)
 				{
@@ -263,7 +263,7 @@ namespace QUADETRA.Lives
 			extraLife.SetRewardedLife(false);
 		}
 
-		private void DipslayText()
+		private void DisplayMessage()
 		{
 			textObj.text = manager.MessageToDisplay();
 		}
@@ -316,7 +316,7 @@ namespace QUADETRA.Lives
 			if(!init)
 				return;
 			
-			DipslayText();
+			DisplayMessage();
 			DisplayFillLife();
 		}
 	}

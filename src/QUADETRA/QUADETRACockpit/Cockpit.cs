@@ -58,7 +58,7 @@ namespace QUADETRA.QUADETRACockpit
             Progress(10, "Starting");
             yield return null;
 
-            Yosh yosh = Yosh.Instance;
+            _ = Yosh.Instance;
             Progress(60, "Database ready");
             yield return null;
 

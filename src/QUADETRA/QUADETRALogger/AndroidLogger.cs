@@ -10,7 +10,7 @@ namespace QUADETRA.QUADETRALogger
 		/// <summary>
 		/// The tag is read once, when the logger is created.
 		/// </summary>
-		private string UnityAndroidTag = QUADETRA.QUADETRAUtils.SettingsObject<LoggerSettings>.Instance.AndroidLogTag;
+		private string UnityAndroidTag = LoggerSettings.Instance.AndroidLogTag;
 
 		/// <summary>
 		/// Each call opens and disposes its own handle to the Android Log class.
